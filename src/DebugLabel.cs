@@ -1,0 +1,24 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class DebugLabel : MonoBehaviour {
+	public Text label;
+	public bool enable;
+
+	void Awake ()
+	{
+		Messenger.AddListener("debugInfoToggled", new Callback(OnToggle));
+		// Shown at start only in the editor with enable set; later toggles flip it regardless.
+		gameObject.SetActive(enable && Application.isEditor);
+	}
+	
+	public void OnToggle ()
+	{
+		gameObject.SetActive(!gameObject.activeSelf);
+	}
+	
+	void Update ()
+	{
+		label.text = ReplaceableSingleton<Player>.main.DebugInfo() + "\n" + ReplaceableSingleton<Zone>.main.DebugInfo() + "\n" + ReplaceableSingleton<ZoneRenderer>.main.DebugInfo();
+	}
+}
