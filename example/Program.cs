@@ -1,0 +1,51 @@
+using System;
+using System.Collections.Concurrent;
+using System.Diagnostics;
+using System.Threading;
+using UnityEngine;
+
+/// <summary>
+/// The start: does the engine's part (scenes, frame loop, typed input) and hands the rest to the game.
+/// Usage: Example [name password]. Without a name it begins in the game scene and uses the cached login.
+/// </summary>
+public static class Program {
+
+	public static void Main (string[] args) {
+		EngineHost.sceneBuilder = Scenes.Build;
+		PlayerPrefs.SetString("gateway", "local");
+		Application.LoadLevel(args.Length >= 2 ? "main-menu" : "game");
+		new GameObject("Game Manager").AddComponent<GameManager>();
+		if (args.Length >= 2) {
+			GameManager.main.LoginAsUser(args[0], args[1]);
+		}
+
+		ConcurrentQueue<string> lines = new ConcurrentQueue<string>();
+		Thread reader = new Thread(() => {
+			string line;
+			while ((line = System.Console.ReadLine()) != null) {
+				lines.Enqueue(line);
+			}
+		});
+		reader.IsBackground = true;
+		reader.Start();
+
+		Stopwatch clock = Stopwatch.StartNew();
+		for (long frame = 1; ; frame++) {
+			EngineHost.Frame();
+			string typed;
+			while (lines.TryDequeue(out typed)) {
+				try {
+					if (!GameConsole.Run(typed)) {
+						Debug.Log("Commands begin with /, e.g. /notify hello 2");
+					}
+				} catch (Exception e) {
+					Debug.LogError(e.ToString());
+				}
+			}
+			int wait = (int)(frame * EngineHost.Step * 1000 - clock.ElapsedMilliseconds);
+			if (wait > 0) {
+				Thread.Sleep(wait);
+			}
+		}
+	}
+}
