@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Concurrent;
-using System.Diagnostics;
 using System.Threading;
 using UnityEngine;
 
@@ -29,7 +28,7 @@ public static class Program {
 		reader.IsBackground = true;
 		reader.Start();
 
-		Stopwatch clock = Stopwatch.StartNew();
+		System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
 		for (long frame = 1; ; frame++) {
 			EngineHost.Frame();
 			string typed;

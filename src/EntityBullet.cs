@@ -58,6 +58,8 @@ public class EntityBullet : EntitySprite {
 		if (selectedSound != null) {
 			soundSource.Play(selectedSound, 1f);
 		}
+
+		StartCoroutine(DeathClock());
 	}
 
 	public void Ricochet() {

@@ -170,6 +170,7 @@ public class GameManager : Singleton<GameManager> {
     Messenger.AddListener<object>("playerLockDidChange", OnPlayerLockDidChange);
     Messenger.AddListener<GameGui.Sound>("homeSfx", OnHomeSfx);
     Messenger.AddListener<object>("playerWillChangeZone", OnPlayerWillChangeZone);
+    Messenger.AddListener<string>("loadingMessageChanged", OnLoadingMessageChanged);
   }
 
   /// <summary>
