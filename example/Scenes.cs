@@ -21,7 +21,7 @@ public static class Scenes {
 		GameObject gui = new GameObject("Game Gui");
 		gui.AddComponent<GameGui>();
 		gui.AddComponent<ToolTipManager>();
-		gui.AddComponent<MouseManager>();
+		gui.AddComponent<MouseManager>().pointerManager = gui.AddComponent<PointerManager>();
 		GameObject debugLabel = new GameObject("Debug Label");
 		Text text = debugLabel.AddComponent<Text>();
 		debugLabel.AddComponent<DebugLabel>().label = text;

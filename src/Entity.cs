@@ -25,8 +25,6 @@ public class Entity : MonoBehaviour {
 	public EntityConfig config;
 	// Spawned by this client: the ecosystem does not track it.
 	public bool local;
-	// The local player's own avatar.
-	public bool isPlayer;
 	public bool alive = true;
 	public bool locateOffscreen;
 	public SoundSource soundSource;
@@ -59,6 +57,8 @@ public class Entity : MonoBehaviour {
 		}
 	}
 
+	// The local player's own avatar.
+	public bool isPlayer { get { return Player.main != null && Player.main.avatar == this; } }
 	// Blocks keep their facing.
 	public virtual bool isBlock { get { return false; } }
 	public bool isHuman { get { return this is EntityHuman; } }

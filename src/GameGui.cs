@@ -37,7 +37,7 @@ public class GameGui : ReplaceableSingleton<GameGui> {
 	}
 
 	public void HideDialog () {
-		if (dialog != null) Destroy(dialog.gameObject);
+		if (dialog != null) dialog.Hide();
 		dialog = null;
 	}
 

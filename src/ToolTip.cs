@@ -11,14 +11,12 @@ public class ToolTip : MonoBehaviour {
 	}
 
 	public List<ContentItem> contentItems = new List<ContentItem>();
-	public object content;
 
 	public RectTransform cTransform {
 		get { return (RectTransform)transform; }
 	}
 
 	public virtual void Configure (object content) {
-		this.content = content;
 		contentItems.Clear();
 	}
 

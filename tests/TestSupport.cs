@@ -27,3 +27,41 @@ public abstract class GameTest : IDisposable {
 		ConfigurationCommand.initial = true;
 	}
 }
+
+/// <summary>
+/// A test that logs in through the stand-in gateway and game server, run in-process, as the start does.
+/// </summary>
+public abstract class SessionTest : GameTest {
+	protected readonly GameServer server = new GameServer();
+	readonly Gateway gateway;
+
+	protected SessionTest () {
+		EngineHost.sceneBuilder = Scenes.Build;
+		server.Start();
+		gateway = new Gateway("localhost:" + server.port);
+		gateway.Start();
+		PlayerPrefs.SetString("gateway", "local");
+		Application.LoadLevel("main-menu");
+		new GameObject("Game Manager").AddComponent<GameManager>();
+	}
+
+	public override void Dispose () {
+		base.Dispose();
+		gateway.Stop();
+		server.Stop();
+	}
+
+	/// <summary>Logs in and waits until the zone is entered.</summary>
+	protected void Enter (string name = "tester") {
+		GameManager.main.LoginAsUser(name, "secret");
+		Assert.True(EngineHost.RunUntil(() => GameManager.main.state == GameManager.GameState.Active, 600));
+	}
+
+	/// <summary>Waits for the server to receive a message that starts with the given text.</summary>
+	protected string Received (string start) {
+		string found = null;
+		EngineHost.RunUntil(() => (found = Array.Find(server.Received(), m => m.StartsWith(start))) != null, 300);
+		Assert.NotNull(found);
+		return found;
+	}
+}

@@ -142,7 +142,7 @@ namespace UnityEngine {
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
 					Type ft = f.FieldType;
 					bool kept = ft.IsValueType || ft == typeof(string) || typeof(Object).IsAssignableFrom(ft) || ft.IsArray || typeof(IList).IsAssignableFrom(ft);
-					if (kept && (f.IsPublic || engine || f.IsDefined(typeof(SerializeField))) && !f.IsNotSerialized && !f.IsInitOnly) f.SetValue(to, Remap(f.GetValue(from), map));
+					if (kept && (f.IsPublic || engine || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(NonSerializedAttribute)) && !f.IsInitOnly) f.SetValue(to, Remap(f.GetValue(from), map));
 				}
 		}
 		static object Remap(object value, Dictionary<Object, Object> map) {

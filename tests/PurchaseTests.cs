@@ -1,0 +1,131 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using Xunit;
+
+/// <summary>
+/// Purchases on a mobile platform through UnityIAPManager and the stand-in store (billing answers
+/// unpaid), Purchase.Fake, and Steam purchases with Steam not running; against the stand-in gateway
+/// and game server run in-process.
+/// </summary>
+public class PurchaseTests : GameTest {
+	readonly GameServer server = new GameServer();
+	readonly Gateway gateway;
+	readonly GameManager game;
+
+	public PurchaseTests () {
+		EngineHost.sceneBuilder = Scenes.Build;
+		server.Start();
+		gateway = new Gateway("localhost:" + server.port);
+		gateway.Start();
+		PlayerPrefs.SetString("gateway", "local");
+		Application.platform = RuntimePlatform.Android;
+		Application.LoadLevel("main-menu");
+		game = new GameObject("Game Manager").AddComponent<GameManager>();
+	}
+
+	public override void Dispose () {
+		base.Dispose();
+		gateway.Stop();
+		server.Stop();
+	}
+
+	// Logs in and waits for the zone; the configuration builds the store from the shop's products.
+	void Enter () {
+		game.LoginAsUser("buyer", "secret");
+		Assert.True(EngineHost.RunUntil(() => game.state == GameManager.GameState.Active, 600));
+	}
+
+	static ConfigurableDialog Dialog (string title) {
+		return Object.FindObjectsOfType<ConfigurableDialog>().FirstOrDefault(d => d.data.GetString("title") == title);
+	}
+
+	static bool Notified (string text) {
+		return ReplaceableSingleton<GameGui>.main.notifications.Any(n => n.text == text);
+	}
+
+	bool Sent (string prefix) {
+		return server.Received().Any(m => m.StartsWith(prefix));
+	}
+
+	[Fact]
+	public void RequestedPurchaseIsDeclinedWithTheFailureDialog () {
+		Enter();
+		Assert.NotNull(StandInStore.current);
+
+		Purchase.Request("coins.small");
+
+		ConfigurableDialog dialog = Dialog("Purchase failed :(");
+		Assert.NotNull(dialog);
+		Assert.True(dialog.persistent);
+		Assert.Contains("problem with your payment", dialog.data.GetList("sections").Cast<System.Collections.Generic.Dictionary<string, object>>().Single().GetString("text"));
+		Assert.Empty(StandInStore.current.pending);
+		Assert.Null(game.GetComponent<GatewayRequest>());
+	}
+
+	[Fact]
+	public void DeliveredPurchaseFailsTheReceiptCheckAndStaysPending () {
+		Enter();
+
+		Assert.Equal(PurchaseProcessingResult.Pending, StandInStore.Deliver("starter.premium"));
+
+		// The tangles hold no key, so the receipt is refused before anything goes to the gateway.
+		Assert.Equal("starter.premium", StandInStore.current.pending.Single().definition.id);
+		Assert.Null(game.GetComponent<GatewayRequest>());
+		EngineHost.Frames(30);
+		Assert.Empty(StandInStore.current.confirmed);
+		Assert.False(Player.main.premium);
+		Assert.False(Sent("[\"TransactionRefresh\""));
+		Assert.Null(Dialog("Oops, there was an error with your purchase!"));
+	}
+
+	[Fact]
+	public void RequestBeforeTheStoreIsReadyShowsUnableToProcess () {
+		// The game scene registers the store's listeners; no configuration has come, so no store.
+		Application.LoadLevel("game");
+
+		Purchase.Request("coins.small");
+
+		Assert.NotNull(Dialog("Oops!"));
+		Assert.Null(Dialog("Purchase failed :("));
+	}
+
+	[Fact]
+	public void FakePurchaseSendsTheAdminIapCommand () {
+		Enter();
+
+		Purchase.Fake("premium");
+		Purchase.Fake("coins.small");
+
+		Assert.True(Notified("Faking purchase premium"));
+		Assert.True(EngineHost.RunUntil(() => Sent("[\"Admin\",[\"iap\",\"250\"]]"), 100));
+		Assert.True(Sent("[\"Admin\",[\"iap\",\"premium\"]]"));
+	}
+
+	[Fact]
+	public void SteamNotRunningSendsNothing () {
+		Enter();
+		Assert.False(SteamManager.Initialized);
+
+		new TestConsoleCommand { arguments = new[] { "steam" } }.Run();
+		new TestConsoleCommand { arguments = new[] { "steamiap" } }.Run();
+
+		Assert.True(Notified("Steam username: , id: 0"));
+		Assert.Null(game.GetComponent<GatewayRequest>());
+		EngineHost.Frames(30);
+		Assert.DoesNotContain(ReplaceableSingleton<GameGui>.main.notifications, n => n.text.StartsWith("Requesting") || n.text.StartsWith("Error"));
+		Assert.False(Sent("[\"Admin\",[\"test\""));
+	}
+
+	[Fact]
+	public void GatewayAnswersAFinalizedSteamOrderUnpaid () {
+		Enter();
+
+		// What Steam's authorization callback would call for an approved order.
+		SteamIAP.FinalizeTransaction(42);
+
+		Assert.True(EngineHost.RunUntil(() => Notified("Error: The purchase was not paid."), 300));
+		Assert.False(Sent("[\"TransactionRefresh\""));
+		Assert.False(Notified("Thank you for your purchase!"));
+	}
+}

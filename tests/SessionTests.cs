@@ -1,0 +1,168 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Login, the game-server connection and the command queue, through GameManager against the
+/// stand-in gateway and game server run in-process.
+/// </summary>
+public class SessionTests : GameTest {
+	readonly GameServer server = new GameServer();
+	readonly Gateway gateway;
+	readonly GameManager game;
+
+	public SessionTests () {
+		EngineHost.sceneBuilder = Scenes.Build;
+		server.Start();
+		gateway = new Gateway("localhost:" + server.port);
+		gateway.Start();
+		PlayerPrefs.SetString("gateway", "local");
+		Application.LoadLevel("main-menu");
+		game = new GameObject("Game Manager").AddComponent<GameManager>();
+	}
+
+	public override void Dispose () {
+		base.Dispose();
+		gateway.Stop();
+		server.Stop();
+	}
+
+	void Enter (Action login) {
+		login();
+		Assert.True(EngineHost.RunUntil(() => game.state == GameManager.GameState.Active, 600));
+	}
+
+	string Await (string message, GameManager.GameState state) {
+		string text = null;
+		Messenger.AddListener<string>(message, m => text = m);
+		Assert.True(EngineHost.RunUntil(() => text != null && game.state == state, 600));
+		return text;
+	}
+
+	int Authentications () {
+		return server.Received().Count(m => m.StartsWith("[\"Authenticate\""));
+	}
+
+	class Probe : Command {
+		public string label;
+		public bool runnable = true, throws;
+		public Command.Bucket bucket = Command.Bucket.Shared;
+		public List<string> log;
+
+		public Probe (string label, List<string> log) : base(new object[0]) { this.label = label; this.log = log; }
+		public override bool CanRun (GameManager.GameState state) { return runnable; }
+		public override Command.Bucket GetBucket () { return bucket; }
+		public override void Run () {
+			log.Add(label);
+			if (throws) throw new InvalidOperationException("probe");
+		}
+	}
+
+	[Fact]
+	public void LoginEntersTheZoneAndRunsCommandsInTheGameScene () {
+		Assert.Same(game, GameManager.main);
+		GameManager second = new GameObject("Second").AddComponent<GameManager>();
+		Assert.True(second == null);
+
+		game.LoginAsUser("tester", "secret");
+		Assert.True(EngineHost.RunUntil(GameManager.IsGame, 300));
+		bool entered = false;
+		Messenger.AddListener<object>("zoneEntered", zone => entered = true);
+		Assert.True(EngineHost.RunUntil(() => game.state == GameManager.GameState.Active, 600));
+
+		Assert.True(entered);
+		Assert.True(Zone.IsActive());
+		Assert.Equal("Sandbox", Zone.main.zoneName);
+		Assert.Equal("tester", Player.main.name);
+		Assert.Same(game, GameManager.main);
+		Assert.Equal("tester", PlayerPrefs.GetString("username"));
+		Assert.True(EngineHost.RunUntil(() => server.Received().Any(m => m.StartsWith("[\"SystemDetails\"")), 100));
+
+		var log = new List<string>();
+		game.commandManager.Queue(new Probe("queued", log));
+		EngineHost.Frame();
+		Assert.Equal(new[] { "queued" }, log);
+	}
+
+	[Fact]
+	public void EmptyPasswordEndsInAuthenticationError () {
+		game.LoginAsUser("tester", "");
+
+		Assert.Equal("Please enter your password.", Await("authenticationError", GameManager.GameState.Inactive));
+		Assert.False(GameManager.IsGame());
+		Assert.Equal(0, Authentications());
+	}
+
+	[Fact]
+	public void RegisteredPlayerStartsInTheGameSceneWithTheCachedToken () {
+		Enter(() => game.RegisterAsUser("newcomer"));
+		string token = PlayerPrefs.GetString("authToken");
+		Assert.NotEmpty(token);
+
+		// A restart straight into the game scene logs in with the cached name and token.
+		EngineHost.Reset();
+		Messenger.Cleanup();
+		Application.LoadLevel("game");
+		GameManager restarted = new GameObject("Game Manager").AddComponent<GameManager>();
+		Assert.True(EngineHost.RunUntil(() => restarted.state == GameManager.GameState.Active, 600));
+
+		Assert.Equal("newcomer", Player.main.name);
+		Assert.Equal(token, PlayerPrefs.GetString("authToken"));
+		Assert.Equal(2, Authentications());
+	}
+
+	[Fact]
+	public void DroppedConnectionAborts () {
+		Enter(() => game.LoginAsUser("tester", "secret"));
+
+		server.Drop();
+
+		Assert.Equal("Lost connection.", Await("disconnectedWithMessage", GameManager.GameState.Aborted));
+	}
+
+	[Fact]
+	public void KickWithoutReconnectAbortsWithItsReason () {
+		Enter(() => game.LoginAsUser("tester", "secret"));
+
+		// The server closes the connection right after the kick: the kick still runs first.
+		server.Send("[\"Kick\", [\"Server restarting\", false]]");
+		server.Drop();
+
+		Assert.Equal("Server restarting", Await("disconnectedWithMessage", GameManager.GameState.Aborted));
+		Assert.Equal(1, Authentications());
+	}
+
+	[Fact]
+	public void KickWithReconnectEntersTheZoneAgain () {
+		Enter(() => game.LoginAsUser("tester", "secret"));
+
+		server.Send("[\"Kick\", [\"Moving you\", true]]");
+
+		Assert.True(EngineHost.RunUntil(() => game.state != GameManager.GameState.Active, 300));
+		Assert.True(EngineHost.RunUntil(() => game.state == GameManager.GameState.Active, 600));
+		Assert.Equal(2, Authentications());
+		Assert.True(Zone.IsActive());
+	}
+
+	[Fact]
+	public void CommandThatCannotRunHoldsBackOnlyItsBucketAndOneThatThrowsIsDropped () {
+		var log = new List<string>();
+		var manager = new CommandManager();
+		var blocked = new Probe("blocked", log) { runnable = false };
+		manager.Queue(blocked);
+		manager.Queue(new Probe("behind", log));
+		manager.Queue(new Probe("entity", log) { bucket = Command.Bucket.Entity });
+		manager.Queue(new Probe("throws", log) { bucket = Command.Bucket.Entity, throws = true });
+		manager.Queue(new Probe("kick", log) { bucket = Command.Bucket.Networking });
+
+		manager.RunCommands();
+		Assert.Equal(new[] { "entity", "throws", "kick" }, log);
+
+		blocked.runnable = true;
+		manager.RunCommands();
+		manager.RunCommands();
+		Assert.Equal(new[] { "entity", "throws", "kick", "blocked", "behind" }, log);
+	}
+}
