@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// Anything in the zone that is not a block: a creature, an avatar, a bullet. The server gives its
 /// position and velocity; each frame Step carries the position on by the velocity and moves the
-/// transform toward it. Details (Begin, Change) may hold "x", "y" (server units, y down), "dir" (-1:
+/// transform toward it. Its details (Change) may hold "x", "y" (server units, y down), "dir" (-1:
 /// left) and "o" (opacity).
 /// </summary>
 public class Entity : MonoBehaviour {
@@ -38,11 +38,22 @@ public class Entity : MonoBehaviour {
 	protected float _angle, _opacity = 1f, _originalScale = 1f;
 	protected Color _color = Color.white;
 	protected LookDirection _lookDirection = LookDirection.Right;
+	bool placed;
 
 	public Transform cTransform { get { return _transform; } }
 	public GameObject cGameObject { get { return _gameObject; } }
 	public Collider2D collider2D { get { return _collider2D; } }
-	public Vector2 position { get { return _position; } set { _position = value; } }
+	// The first position places the entity at once; later ones it moves toward.
+	public Vector2 position {
+		get { return _position; }
+		set {
+			_position = value;
+			if (!placed) {
+				placed = true;
+				UpdateTransformPosition(value);
+			}
+		}
+	}
 	public Vector2 velocity { get { return _velocity; } set { _velocity = value; } }
 	// Degrees; animations set it.
 	public float rotation { get { return _angle; } set { _angle = value; } }
@@ -73,13 +84,10 @@ public class Entity : MonoBehaviour {
 	// Called once, when the entity enters.
 	public virtual void Begin(Dictionary<string, object> initialDetails) {
 		alive = true;
+		placed = false;
 		_details = initialDetails;
 		_gameObject.layer = Ecosystem.entityLayer;
 		AddCollider();
-		// It appears where it is rather than gliding there from the origin.
-		if (ReadPosition(initialDetails)) {
-			UpdateTransformPosition(_position);
-		}
 	}
 
 	public virtual void Change(Dictionary<string, object> changedDetails) {
@@ -92,12 +100,10 @@ public class Entity : MonoBehaviour {
 		}
 	}
 
-	bool ReadPosition(Dictionary<string, object> details) {
-		if (!details.ContainsKey("x") || !details.ContainsKey("y")) {
-			return false;
+	void ReadPosition(Dictionary<string, object> details) {
+		if (details.ContainsKey("x") && details.ContainsKey("y")) {
+			position = new Vector2(details.GetInt("x") / PositionModifier, -details.GetInt("y") / PositionModifier);
 		}
-		_position = new Vector2(details.GetInt("x") / PositionModifier, -details.GetInt("y") / PositionModifier);
-		return true;
 	}
 
 	public virtual void Step() {

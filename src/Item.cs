@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using UnityEngine;
 
 /// <summary>
 /// One kind of block or inventory item from the config's "items" list: {code, name, title, layer,

@@ -63,6 +63,7 @@ public class ZoneBlock {
 		return new Vector3(position.x + 0.5f, -position.y - 0.5f, 0f);
 	}
 
+	// Any action of the player's (mining) is barred inside a field that does not allow the player.
 	public bool IsProtectedAgainstPlayer(Player.Action action) {
 		return ReplaceableSingleton<Zone>.main.meta.ProtectedByField(position.x, position.y);
 	}

@@ -134,8 +134,9 @@ public class EntityTests : SessionTest {
 		Login();
 		int count = 0;
 		Messenger.AddListener<int>("peerCountChanged", n => count = n);
-		EntityAvatar alice = (EntityAvatar)Add(200, 1, "alice", Details("id", "a1"));
+		EntityAvatar alice = (EntityAvatar)Add(200, 1, "alice", Details("id", "a1", "x", 300, "y", 200));
 		Assert.Same(alice, ecosystem.Peer("alice"));
+		Assert.Same(alice, ecosystem.NearbyPeer(alice.Center()));
 		Assert.Equal(2, count);
 
 		Play("InventoryUse", new object[] { new object[] { 200, 0, 516, 1 } }, () => alice.usingTool);
