@@ -42,7 +42,7 @@ public class ConsoleTests : SessionTest {
 		GameConsole.Run("/nosuch thing");
 		Assert.Equal("Unknown command /nosuch", LastNotification());
 		Assert.False(GameConsole.Run("hello there"));
-		Assert.DoesNotContain(server.Received(), m => m.StartsWith("[\"Day\""));
+		Assert.False(HasReceived("[\"Day\""));
 	}
 
 	[Fact]

@@ -10,15 +10,6 @@ using Xunit;
 /// Config entities: 1 avatar, 2 crow, 3 ghost, 4 dart (a bullet); items 516 pickaxe, 1004 fire shield.
 /// </summary>
 public class EntityTests : SessionTest {
-	// Logs in; the game server then plays the script's lines at the client.
-	void Login (params string[] script) {
-		if (script.Length > 0) {
-			server.scriptPath = System.IO.Path.GetTempFileName();
-			System.IO.File.WriteAllLines(server.scriptPath, script);
-		}
-		Enter();
-	}
-
 	static Ecosystem ecosystem { get { return Ecosystem.main; } }
 	static int me { get { return Player.main.entityId; } }
 
@@ -49,7 +40,7 @@ public class EntityTests : SessionTest {
 
 	[Fact]
 	public void AScriptedLoginLeavesTheEcosystemHoldingAndMovingItsEntities () {
-		Login("[\"EntityStatus\",[[100,2,\"crow\",1,{\"x\":100,\"y\":100}]]]",
+		Enter("[\"EntityStatus\",[[100,2,\"crow\",1,{\"x\":100,\"y\":100}]]]",
 			"[\"EntityPosition\",[[100,500,300,0,0,-1,null,null,1]]]",
 			"[\"EntityChange\",[[100,{\"o\":0.5}]]]");
 
@@ -65,7 +56,7 @@ public class EntityTests : SessionTest {
 
 	[Fact]
 	public void StatusEntersKillsRevivesAndRemovesEntities () {
-		Login();
+		Enter();
 		Entity crow = Add(100, 2, "crow", Details("x", 500, "y", 300));
 		Assert.IsType<EntityAnimated>(crow);
 		Assert.Equal(new Vector3(5, -3, 2), crow.cTransform.position);
@@ -87,7 +78,7 @@ public class EntityTests : SessionTest {
 
 	[Fact]
 	public void AnAddForAKnownIdUpdatesIt () {
-		Login();
+		Enter();
 		Entity crow = Add(100, 2, "crow");
 
 		Play("EntityStatus", new object[] { Status(100, 2, "raven", EntityStatusCommand.Enter, Details("x", 100, "y", 0)) }, () => crow.name == "raven");
@@ -98,7 +89,7 @@ public class EntityTests : SessionTest {
 
 	[Fact]
 	public void BurstsAddCopiesOverTimeUpToFifteenAndBulletsDieByTime () {
-		Login();
+		Enter();
 		// Darts this client shot ("*"): the ecosystem does not hold them, the pool counts them.
 		Play("EntityStatus", new object[] { Status(100, 4, "dart", EntityStatusCommand.Enter, Details("*", true, "#", 3)) }, () => ecosystem.entityBulletCount > 0);
 		Assert.True(ecosystem.entityBulletCount < 4);
@@ -113,7 +104,7 @@ public class EntityTests : SessionTest {
 
 	[Fact]
 	public void PositionsOfUnknownEntitiesAreRequestedOnceTogether () {
-		Login();
+		Enter();
 		server.Send("[\"EntityPosition\",[[998,0,0,0,0,1,null,null],[999,0,0,0,0,1,null,null]]]");
 
 		Received("[\"EntitiesRequest\"");
@@ -124,14 +115,14 @@ public class EntityTests : SessionTest {
 
 	[Fact]
 	public void ChangesOfTheLocalPlayerGoToItsAvatar () {
-		Login();
+		Enter();
 		Play("EntityChange", new object[] { new object[] { me, Details("dir", -1) } }, () => Player.main.directingState == 1);
 		Assert.Equal(Entity.LookDirection.Left, Player.main.avatar.lookDirection);
 	}
 
 	[Fact]
 	public void PeersAreFoundByNameCountedAndUseToolsAndShields () {
-		Login();
+		Enter();
 		int count = 0;
 		Messenger.AddListener<int>("peerCountChanged", n => count = n);
 		EntityAvatar alice = (EntityAvatar)Add(200, 1, "alice", Details("id", "a1", "x", 300, "y", 200));
@@ -156,7 +147,7 @@ public class EntityTests : SessionTest {
 
 	[Fact]
 	public void ChatShowsQuipsAndNamedNotifications () {
-		Login();
+		Enter();
 		Add(100, 2, "crow");
 
 		Play("Chat", new object[] { new object[] { 100, "caw", "s" } }, () => GameGui.main.quips.Any(q => q.entityId == 100));
@@ -167,7 +158,7 @@ public class EntityTests : SessionTest {
 
 	[Fact]
 	public void AvatarDeathsTellWhoKilledWhom () {
-		Login();
+		Enter();
 		Add(200, 1, "alice", Details("id", "a1"));
 		Add(201, 1, "bob", Details("id", "b1"));
 		Add(100, 2, "crow");
@@ -181,7 +172,7 @@ public class EntityTests : SessionTest {
 
 	[Fact]
 	public void GhostsStayFaded () {
-		Login();
+		Enter();
 		Entity ghost = Add(300, 3, "ghost");
 		Assert.Equal(0.6f, ghost.opacity);
 
@@ -191,7 +182,7 @@ public class EntityTests : SessionTest {
 
 	[Fact]
 	public void AdminSpawnSendsTheChosenEntityAtThePointerBlock () {
-		Login();
+		Enter();
 		GameConsole.Run("/ent crow");
 		new GameObject("Pointer").AddComponent<PointerManager>().OnPointerDown(new Vector2(500, 200));
 		Vector2 block = GameGui.main.pointerBlockPosition;

@@ -1,37 +1,23 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-public class InterfaceTests : GameTest {
-	GameServer server;
-
-	public override void Dispose () {
-		if (server != null) server.Stop();
-		base.Dispose();
-	}
+public class InterfaceTests : SessionTest {
 
 	static GameGui Game () {
-		EngineHost.sceneBuilder = Scenes.Build;
 		Application.LoadLevel("game");
 		return GameGui.main;
 	}
 
-	// The stand-in game server, with the client connected to it (no login).
+	// The client connected to the stand-in game server without a login.
 	void Connect () {
-		server = new GameServer();
-		server.Start();
 		ServerManager connection = Singleton<ServerManager>.main;
 		connection.host = "localhost";
 		connection.port = server.port;
 		connection.Connect(false);
-	}
-
-	bool Sent (string line) {
-		return EngineHost.RunUntil(() => server.Received().Contains(line), 300);
 	}
 
 	static Dictionary<string, object> Dialog (string id, string title, string key, object value) {
@@ -46,41 +32,25 @@ public class InterfaceTests : GameTest {
 
 	[Fact]
 	public void ScriptedLoginShowsNotificationChatAndDialogAndAnswersTheDialog () {
-		string script = Path.GetTempFileName();
-		File.WriteAllLines(script, new[] {
-			"[\"Notification\",[\"Mind the lava\",2]]",
+		Enter("[\"Notification\",[\"Mind the lava\",2]]",
 			"[\"Chat\",[[1,\"hello all\",\"c\"],[1,\"hmm\",\"t\"]]]",
-			"[\"Dialog\",[7,{\"id\":\"quiz\",\"title\":\"Quiz\",\"sections\":[{\"text\":\"Name?\",\"input\":{\"key\":\"name\",\"type\":\"text\",\"value\":\"\"}}]}]]" });
-		server = new GameServer(script);
-		server.Start();
-		var gateway = new Gateway("localhost:" + server.port);
-		gateway.Start();
-		try {
-			EngineHost.sceneBuilder = Scenes.Build;
-			PlayerPrefs.SetString("gateway", "local");
-			Application.LoadLevel("main-menu");
-			new GameObject("Game Manager").AddComponent<GameManager>();
-			GameManager.main.LoginAsUser("ann", "secret");
-			Assert.True(EngineHost.RunUntil(() => GameGui.main != null && GameGui.main.IsModal(), 900));
-
-			GameGui gui = GameGui.main;
-			Assert.Contains(gui.notifications, n => n.text == "Mind the lava" && n.count == 2);
-			Assert.Contains(gui.notifications, n => n.text.EndsWith(":</color> hello all"));
-			Assert.Contains(gui.quips, q => q.entityId == 1 && q.text == "hmm" && q.style == "thought");
-			gui.dialog.SetValue("name", "Ann");
-			gui.dialog.Action();
-			Assert.False(gui.IsModal());
-			Assert.True(Sent("[\"Dialog\",[7,{\"name\":\"Ann\"}]]"));
-		} finally {
-			gateway.Stop();
-			File.Delete(script);
-		}
+			"[\"Dialog\",[7,{\"id\":\"quiz\",\"title\":\"Quiz\",\"sections\":[{\"text\":\"Name?\",\"input\":{\"key\":\"name\",\"type\":\"text\",\"value\":\"\"}}]}]]");
+		Assert.True(EngineHost.RunUntil(() => GameGui.main.IsModal(), 300));
+		GameGui gui = GameGui.main;
+		Assert.Contains(gui.notifications, n => n.text == "Mind the lava" && n.count == 2);
+		Assert.Contains(gui.notifications, n => n.text.EndsWith(":</color> hello all"));
+		Assert.Contains(gui.quips, q => q.entityId == 1 && q.text == "hmm" && q.style == "thought");
+		gui.dialog.SetValue("name", "Ann");
+		gui.dialog.Action();
+		Assert.False(gui.IsModal());
+		Received("[\"Dialog\",[7,{\"name\":\"Ann\"}]]");
 	}
 
 	[Fact]
 	public void NotifyShowsTheTextAsManyTimesAsItsTrailingNumber () {
 		GameGui gui = Game();
-		new NotifyConsoleCommand { arguments = new[] { "hi", "there", "3" } }.Run();
+		Player.main.admin = true;
+		GameConsole.Run("/notify hi there 3");
 		Notification notification = Assert.Single(gui.notifications);
 		Assert.Equal("hi there", notification.text);
 
@@ -109,17 +79,18 @@ public class InterfaceTests : GameTest {
 
 		dialog.Cancel();
 		Assert.False(gui.IsModal());
-		Assert.True(Sent("[\"Dialog\",[4,\"cancel\"]]"));
+		Received("[\"Dialog\",[4,\"cancel\"]]");
 	}
 
 	[Fact]
 	public void DialogConsoleOpensAConfigDialogOrNotifiesAnUnknownName () {
 		GameGui gui = Game();
 		LoadConfigDialogs();
-		new DialogConsoleCommand { arguments = new[] { "welcome" } }.Run();
+		Player.main.admin = true;
+		GameConsole.Run("/dialog welcome");
 		Assert.Equal("Welcome", gui.dialog.data.GetString("title"));
 
-		new DialogConsoleCommand { arguments = new[] { "nope" } }.Run();
+		GameConsole.Run("/dialog nope");
 		Assert.Contains(gui.notifications, n => n.text == "Unknown dialog nope");
 		gui.dialog.Action();
 		Assert.False(gui.IsModal());
@@ -221,7 +192,7 @@ public class InterfaceTests : GameTest {
 		Assert.Equal(new Vector2(10, 8), gui.pointerBlockPosition);
 		Assert.Equal("Welcome", gui.dialog.data.GetString("title"));
 		gui.dialog.Action();
-		Assert.True(Sent("[\"BlockUse\",[10,8,2,{}]]"));
+		Received("[\"BlockUse\",[10,8,2,{}]]");
 	}
 
 	[Fact]

@@ -8,32 +8,11 @@ using Xunit;
 /// unpaid), Purchase.Fake, and Steam purchases with Steam not running; against the stand-in gateway
 /// and game server run in-process.
 /// </summary>
-public class PurchaseTests : GameTest {
-	readonly GameServer server = new GameServer();
-	readonly Gateway gateway;
-	readonly GameManager game;
+public class PurchaseTests : SessionTest {
 
+	// The configuration at login builds the store from the shop's products.
 	public PurchaseTests () {
-		EngineHost.sceneBuilder = Scenes.Build;
-		server.Start();
-		gateway = new Gateway("localhost:" + server.port);
-		gateway.Start();
-		PlayerPrefs.SetString("gateway", "local");
 		Application.platform = RuntimePlatform.Android;
-		Application.LoadLevel("main-menu");
-		game = new GameObject("Game Manager").AddComponent<GameManager>();
-	}
-
-	public override void Dispose () {
-		base.Dispose();
-		gateway.Stop();
-		server.Stop();
-	}
-
-	// Logs in and waits for the zone; the configuration builds the store from the shop's products.
-	void Enter () {
-		game.LoginAsUser("buyer", "secret");
-		Assert.True(EngineHost.RunUntil(() => game.state == GameManager.GameState.Active, 600));
 	}
 
 	static ConfigurableDialog Dialog (string title) {
@@ -42,10 +21,6 @@ public class PurchaseTests : GameTest {
 
 	static bool Notified (string text) {
 		return ReplaceableSingleton<GameGui>.main.notifications.Any(n => n.text == text);
-	}
-
-	bool Sent (string prefix) {
-		return server.Received().Any(m => m.StartsWith(prefix));
 	}
 
 	[Fact]
@@ -75,7 +50,7 @@ public class PurchaseTests : GameTest {
 		EngineHost.Frames(30);
 		Assert.Empty(StandInStore.current.confirmed);
 		Assert.False(Player.main.premium);
-		Assert.False(Sent("[\"TransactionRefresh\""));
+		Assert.False(HasReceived("[\"TransactionRefresh\""));
 		Assert.Null(Dialog("Oops, there was an error with your purchase!"));
 	}
 
@@ -98,8 +73,8 @@ public class PurchaseTests : GameTest {
 		Purchase.Fake("coins.small");
 
 		Assert.True(Notified("Faking purchase premium"));
-		Assert.True(EngineHost.RunUntil(() => Sent("[\"Admin\",[\"iap\",\"250\"]]"), 100));
-		Assert.True(Sent("[\"Admin\",[\"iap\",\"premium\"]]"));
+		Received("[\"Admin\",[\"iap\",\"250\"]]");
+		Assert.True(HasReceived("[\"Admin\",[\"iap\",\"premium\"]]"));
 	}
 
 	[Fact]
@@ -107,14 +82,14 @@ public class PurchaseTests : GameTest {
 		Enter();
 		Assert.False(SteamManager.Initialized);
 
-		new TestConsoleCommand { arguments = new[] { "steam" } }.Run();
-		new TestConsoleCommand { arguments = new[] { "steamiap" } }.Run();
+		GameConsole.Run("/test steam");
+		GameConsole.Run("/test steamiap");
 
 		Assert.True(Notified("Steam username: , id: 0"));
 		Assert.Null(game.GetComponent<GatewayRequest>());
 		EngineHost.Frames(30);
 		Assert.DoesNotContain(ReplaceableSingleton<GameGui>.main.notifications, n => n.text.StartsWith("Requesting") || n.text.StartsWith("Error"));
-		Assert.False(Sent("[\"Admin\",[\"test\""));
+		Assert.False(HasReceived("[\"Admin\",[\"test\""));
 	}
 
 	[Fact]
@@ -125,7 +100,7 @@ public class PurchaseTests : GameTest {
 		SteamIAP.FinalizeTransaction(42);
 
 		Assert.True(EngineHost.RunUntil(() => Notified("Error: The purchase was not paid."), 300));
-		Assert.False(Sent("[\"TransactionRefresh\""));
+		Assert.False(HasReceived("[\"TransactionRefresh\""));
 		Assert.False(Notified("Thank you for your purchase!"));
 	}
 }

@@ -8,32 +8,7 @@ using Xunit;
 /// Login, the game-server connection and the command queue, through GameManager against the
 /// stand-in gateway and game server run in-process.
 /// </summary>
-public class SessionTests : GameTest {
-	readonly GameServer server = new GameServer();
-	readonly Gateway gateway;
-	readonly GameManager game;
-
-	public SessionTests () {
-		EngineHost.sceneBuilder = Scenes.Build;
-		server.Start();
-		gateway = new Gateway("localhost:" + server.port);
-		gateway.Start();
-		PlayerPrefs.SetString("gateway", "local");
-		Application.LoadLevel("main-menu");
-		game = new GameObject("Game Manager").AddComponent<GameManager>();
-	}
-
-	public override void Dispose () {
-		base.Dispose();
-		gateway.Stop();
-		server.Stop();
-	}
-
-	void Enter (Action login) {
-		login();
-		Assert.True(EngineHost.RunUntil(() => game.state == GameManager.GameState.Active, 600));
-	}
-
+public class SessionTests : SessionTest {
 	string Await (string message, GameManager.GameState state) {
 		string text = null;
 		Messenger.AddListener<string>(message, m => text = m);
@@ -78,7 +53,7 @@ public class SessionTests : GameTest {
 		Assert.Equal("tester", Player.main.name);
 		Assert.Same(game, GameManager.main);
 		Assert.Equal("tester", PlayerPrefs.GetString("username"));
-		Assert.True(EngineHost.RunUntil(() => server.Received().Any(m => m.StartsWith("[\"SystemDetails\"")), 100));
+		Received("[\"SystemDetails\"");
 
 		var log = new List<string>();
 		game.commandManager.Queue(new Probe("queued", log));
@@ -97,7 +72,8 @@ public class SessionTests : GameTest {
 
 	[Fact]
 	public void RegisteredPlayerStartsInTheGameSceneWithTheCachedToken () {
-		Enter(() => game.RegisterAsUser("newcomer"));
+		game.RegisterAsUser("newcomer");
+		Assert.True(EngineHost.RunUntil(() => game.state == GameManager.GameState.Active, 600));
 		string token = PlayerPrefs.GetString("authToken");
 		Assert.NotEmpty(token);
 
@@ -115,7 +91,7 @@ public class SessionTests : GameTest {
 
 	[Fact]
 	public void DroppedConnectionAborts () {
-		Enter(() => game.LoginAsUser("tester", "secret"));
+		Enter();
 
 		server.Drop();
 
@@ -124,7 +100,7 @@ public class SessionTests : GameTest {
 
 	[Fact]
 	public void KickWithoutReconnectAbortsWithItsReason () {
-		Enter(() => game.LoginAsUser("tester", "secret"));
+		Enter();
 
 		// The server closes the connection right after the kick: the kick still runs first.
 		server.Send("[\"Kick\", [\"Server restarting\", false]]");
@@ -136,7 +112,7 @@ public class SessionTests : GameTest {
 
 	[Fact]
 	public void KickWithReconnectEntersTheZoneAgain () {
-		Enter(() => game.LoginAsUser("tester", "secret"));
+		Enter();
 
 		server.Send("[\"Kick\", [\"Moving you\", true]]");
 

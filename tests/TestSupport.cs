@@ -33,6 +33,7 @@ public abstract class GameTest : IDisposable {
 /// </summary>
 public abstract class SessionTest : GameTest {
 	protected readonly GameServer server = new GameServer();
+	protected readonly GameManager game;
 	readonly Gateway gateway;
 
 	protected SessionTest () {
@@ -42,26 +43,33 @@ public abstract class SessionTest : GameTest {
 		gateway.Start();
 		PlayerPrefs.SetString("gateway", "local");
 		Application.LoadLevel("main-menu");
-		new GameObject("Game Manager").AddComponent<GameManager>();
+		game = new GameObject("Game Manager").AddComponent<GameManager>();
 	}
 
 	public override void Dispose () {
 		base.Dispose();
 		gateway.Stop();
 		server.Stop();
+		if (server.scriptPath != null) File.Delete(server.scriptPath);
 	}
 
-	/// <summary>Logs in and waits until the zone is entered.</summary>
-	protected void Enter (string name = "tester") {
-		GameManager.main.LoginAsUser(name, "secret");
-		Assert.True(EngineHost.RunUntil(() => GameManager.main.state == GameManager.GameState.Active, 600));
+	/// <summary>Logs in and waits until the zone is entered; the server then plays the script's lines.</summary>
+	protected void Enter (params string[] script) {
+		server.scriptPath = Path.GetTempFileName();
+		File.WriteAllLines(server.scriptPath, script);
+		game.LoginAsUser("tester", "secret");
+		Assert.True(EngineHost.RunUntil(() => game.state == GameManager.GameState.Active, 600));
 	}
 
 	/// <summary>Waits for the server to receive a message that starts with the given text.</summary>
-	protected string Received (string start) {
+	protected void Received (string start) {
 		string found = null;
 		EngineHost.RunUntil(() => (found = Array.Find(server.Received(), m => m.StartsWith(start))) != null, 300);
-		Assert.NotNull(found);
-		return found;
+		Assert.True(found != null, start + " not in " + string.Join(" ", server.Received()));
+	}
+
+	/// <summary>Whether the server has received a message that starts with the given text.</summary>
+	protected bool HasReceived (string start) {
+		return Array.Exists(server.Received(), m => m.StartsWith(start));
 	}
 }

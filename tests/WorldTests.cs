@@ -1,43 +1,18 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 // The zone, its chunks and blocks, meta blocks, the renderer's bookkeeping and the world's console
 // commands. Most tests build the game scene with a 64 by 64 zone in chunks of 16.
-public class WorldTests : GameTest {
-	GameServer server;
-	Gateway gateway;
+public class WorldTests : SessionTest {
 
-	public override void Dispose() {
-		base.Dispose();
-		gateway?.Stop();
-		server?.Stop();
-	}
-
-	// Logs in as "tester" (an admin) through the stand-in servers, which play the script after the set-up.
-	Zone Login(params string[] script) {
+	public WorldTests() {
 		Screen.width = 960;
 		Screen.height = 480;
-		string path = Path.GetTempFileName();
-		File.WriteAllLines(path, script);
-		server = new GameServer(path);
-		server.Start();
-		gateway = new Gateway("localhost:" + server.port);
-		gateway.Start();
-		EngineHost.sceneBuilder = Scenes.Build;
-		PlayerPrefs.SetString("gateway", "local");
-		new GameObject("Game Manager").AddComponent<GameManager>();
-		GameManager.main.LoginAsUser("tester", "secret");
-		Assert.True(EngineHost.RunUntil(() => Zone.IsActive(), 600));
-		return Zone.main;
 	}
 
 	static Zone Scene() {
-		Screen.width = 960;
-		Screen.height = 480;
-		EngineHost.sceneBuilder = Scenes.Build;
 		Application.LoadLevel("game");
 		Config.main.Load(new Dictionary<string, object> { { "items", new List<object> {
 			new Dictionary<string, object> { { "code", 518 }, { "name", "signs/bell" }, { "meta", "local" } },
@@ -58,11 +33,12 @@ public class WorldTests : GameTest {
 	[Fact]
 	public void ScriptedLoginLeavesTheZoneHoldingWhatTheServerSent() {
 		int a0 = 5 | 0xab << 8 | 0x13 << 16, a1 = 512 | 7 << 16, a2 = 518 | 3 << 16 | 1 << 21;
-		Zone zone = Login(
+		Enter(
 			"[\"Blocks\",[[20,0,2,2,[" + a0 + "," + a1 + "," + a2 + ",0,0,0,0,0,0,0,0,0]]]]",
 			"[\"Light\",[[20,0,0,[3,4]]]]",
 			"[\"MetaBlock\",[[21,1,{\"i\":520,\"p\":\"someone\"}]]]",
 			"[\"ZoneStatus\",[{\"w\":[1234,5000,-2500,10000,0,42,7,[]],\"e\":[1,2,0]}]]");
+		Zone zone = Zone.main;
 		Assert.True(EngineHost.RunUntil(() => zone.acidity > 0f));
 
 		ZoneBlock block = zone.Block(20, 0, false);
@@ -188,7 +164,8 @@ public class WorldTests : GameTest {
 
 	[Fact]
 	public void ChangeReplacesInTheViewOrAtOneBlock() {
-		Zone zone = Login();
+		Enter();
+		Zone zone = Zone.main;
 		Player.main.position = new Vector2(2f, -2f);
 		GameConsole.Run("/zoom 4");
 		EngineHost.Frame();
