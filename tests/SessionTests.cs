@@ -90,6 +90,47 @@ public class SessionTests : SessionTest {
 	}
 
 	[Fact]
+	public void LogoutForgetsTheUserAndReturnsToTheMainMenu () {
+		Enter();
+		game.Logout();
+
+		Assert.False(game.IsLoggedIn());
+		Assert.Equal("", PlayerPrefs.GetString("username"));
+		Assert.Equal("main-menu", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void GatewayAndApiHostsFollowTheGatewaySetting () {
+		var hosts = new List<string>();
+		foreach (string gateway in new[] { "production", "staging", "local", "10.1.2.3:4000", "" }) {
+			PlayerPrefs.SetString("gateway", gateway);
+			hosts.Add(game.GatewayHost() + " " + game.APIHost());
+		}
+		Assert.Equal(new[] {
+			"https://gateway.game.example https://api.game.example",
+			"https://gateway-staging.game.example https://api-staging.game.example",
+			"http://localhost:5001 http://localhost:5003",
+			"http://10.1.2.3:4000 https://api.game.example",
+			"https://gateway.game.example https://api.game.example" }, hosts);
+	}
+
+	[Fact]
+	public void ChangeZoneTransitionsUntilTheNewZoneIsEntered () {
+		Enter();
+
+		game.ChangeZone("Deep Caves");
+		Received("[\"ZoneChange\",[\"Deep Caves\"]]");
+		Messenger.Broadcast<object>("playerWillChangeZone", null);
+		Assert.Equal(GameManager.GameState.Transitioning, game.state);
+
+		server.Send("[\"Zone\",[\"Deep Caves\",40,40,20,20]]");
+		server.Send("[\"Player\",[1,\"tester\",\"doc\",true,20,-1]]");
+		Assert.True(EngineHost.RunUntil(() => game.state == GameManager.GameState.Active));
+		Assert.Equal("Deep Caves", Zone.main.zoneName);
+		Assert.True(Zone.IsActive());
+	}
+
+	[Fact]
 	public void DroppedConnectionAborts () {
 		Enter();
 
