@@ -129,6 +129,9 @@ public class EntityTests : SessionTest {
 		Assert.Same(alice, ecosystem.Peer("alice"));
 		Assert.Same(alice, ecosystem.NearbyPeer(alice.Center()));
 		Assert.Equal(2, count);
+		Entity crow = Add(201, 2, null, Details("x", 900, "y", 200)), ghost = Add(202, 3, "ghost", Details("x", 1500, "y", 200));
+		Assert.Same(crow, ecosystem.NearbyUsableEntity(crow.Center()));
+		Assert.Null(ecosystem.NearbyUsableEntity(ghost.Center()));
 
 		Play("InventoryUse", new object[] { new object[] { 200, 0, 516, 1 } }, () => alice.usingTool);
 		Assert.Equal("tools/pickaxe", alice.toolItem.name);
