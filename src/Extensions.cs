@@ -107,9 +107,9 @@ public static class Extensions {
 		return new Rect(corners[0].x, corners[0].y, corners[2].x - corners[0].x, corners[2].y - corners[0].y);
 	}
 
-	// Shows the named sprite of the inventory atlas: the image's uv rect becomes the sprite's region
-	// (the whole atlas when the atlas holds no such sprite).
+	// Shows the named sprite of the inventory atlas. The atlas art, with each sprite's region in it, is
+	// missing: the image shows the whole (blank) atlas.
 	public static void SetTk2dSprite(this RawImage image, string spriteName) {
-		image.uvRect = Singleton<AtlasManager>.main.InventorySpriteRegion(spriteName);
+		image.texture = Singleton<AtlasManager>.main.inventoryTexture;
 	}
 }

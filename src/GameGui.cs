@@ -1,5 +1,5 @@
 // The game scene's interface: what a person would see on screen (notifications, quips, the open dialog)
-// is held here, readable by tests; nothing draws.
+// is held here; nothing draws.
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -33,8 +33,6 @@ public class Item {
 	public Effect emitter;
 
 	Dictionary<Use, object> usabilities = new Dictionary<Use, object>();
-	Dictionary<string, object> craft;
-	Recipe _recipe;
 
 	public static Item Get(int code) {
 		return Config.main.items.Get(code);
@@ -70,7 +68,7 @@ public class Item {
 			miningSkillLevel = mine.GetInt("level");
 		}
 
-		craft = config.GetDictionary("craft");
+		Dictionary<string, object> craft = config.GetDictionary("craft");
 		craftable = craft != null;
 		if (craftable) {
 			craftingSkill = craft.GetString("skill");
@@ -111,20 +109,6 @@ public class Item {
 	/// </summary>
 	public object Usability(Use use) {
 		return usabilities.Get(use);
-	}
-
-	/// <summary>
-	/// Made on first use, once every item of the config is known. An item that is not craftable has
-	/// one with no ingredients, which never crafts.
-	/// </summary>
-	public Recipe recipe {
-		get {
-			if (_recipe == null) {
-				Dictionary<string, object> c = craft ?? new Dictionary<string, object>();
-				_recipe = new Recipe(this, c.GetList("ingredients") ?? new List<object>(), c.GetList("helpers"));
-			}
-			return _recipe;
-		}
 	}
 
 	public string InventorySpriteName() {

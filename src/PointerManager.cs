@@ -5,12 +5,9 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 
 public class PointerManager : MonoBehaviour {
-	// The pointer in screen pixels.
-	public Vector2 pointerPosition;
 	public bool pointerDown;
 
 	public void OnPointerMove (Vector2 screenPosition) {
-		pointerPosition = screenPosition;
 		GameGui gui = ReplaceableSingleton<GameGui>.main;
 		Zone zone = ReplaceableSingleton<Zone>.main;
 		if (gui != null && zone != null && !IsPointerBlockedByGui()) {
