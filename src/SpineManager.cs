@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Text.Json;
-using UnityEngine;
+using Spine;
 
 /// <summary>
 /// Hands out each spine's skeleton data by name. The skeleton art is missing, so each is a blank
@@ -34,15 +33,22 @@ public class SpineManager {
 	public SkeletonDataAsset Skeleton(string name) {
 		Placeholder p = Of(name);
 		if (p.asset == null) {
-			var empty = new Dictionary<string, object>();
-			var skeleton = new Dictionary<string, object> {
-				["bones"] = new[] { new Dictionary<string, object> { ["name"] = "root" } },
-				["slots"] = p.slots.Select(s => new Dictionary<string, object> { ["name"] = s, ["bone"] = "root" }),
-				// Every attachment fits every slot.
-				["skins"] = p.skins.ToDictionary(skin => skin, skin => p.slots.ToDictionary(s => s, s => p.attachments.ToDictionary(a => a, a => empty))),
-				["animations"] = p.animations.ToDictionary(a => a, a => empty)
-			};
-			p.asset = new SkeletonDataAsset { name = name, skeletonJSON = new TextAsset { name = name, text = JsonSerializer.Serialize(skeleton) } };
+			var data = new SkeletonData();
+			data.Slots.AddRange(p.slots.Select(s => new SlotData { Name = s }));
+			// Every attachment fits every slot: a blank 32-pixel square, at 100 pixels a world unit.
+			var blank = new RegionAttachment { Width = 0.32f, Height = 0.32f };
+			foreach (string skinName in p.skins) {
+				var skin = new Skin(skinName);
+				for (int i = 0; i < data.Slots.Count; i++) {
+					foreach (string attachment in p.attachments) {
+						skin.AddAttachment(i, attachment, blank);
+					}
+				}
+				data.Skins.Add(skin);
+			}
+			data.DefaultSkin = data.FindSkin("default");
+			data.Animations.AddRange(p.animations.Select(a => new Spine.Animation(a)));
+			p.asset = new SkeletonDataAsset { skeletonData = data };
 		}
 		return p.asset;
 	}

@@ -6,16 +6,15 @@ using System.Net.Http;
 using System.Threading.Tasks;
 
 namespace BestHTTP {
-	public enum HTTPMethods { Get, Head, Post, Put, Delete, Patch }
+	public enum HTTPMethods { Get, Post }
 
 	public class HTTPResponse {
 		public int StatusCode { get; private set; }
-		public byte[] Data { get; private set; }
-		public string DataAsText { get { return Data == null ? null : System.Text.Encoding.UTF8.GetString(Data); } }
+		public string DataAsText { get; private set; }
 
-		public HTTPResponse(int statusCode, byte[] data) {
+		public HTTPResponse(int statusCode, string dataAsText) {
 			StatusCode = statusCode;
-			Data = data;
+			DataAsText = dataAsText;
 		}
 	}
 
@@ -24,59 +23,52 @@ namespace BestHTTP {
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(60) };
 
 		readonly Dictionary<string, string> headers = new Dictionary<string, string>();
+		readonly Uri uri;
+		readonly HTTPMethods method;
 		Task task;
 
-		public Uri Uri { get; private set; }
-		public HTTPMethods MethodType { get; private set; }
 		public byte[] RawData { get; set; }
 		// Null when the server could not be reached (or the request is not finished).
 		public HTTPResponse Response { get; private set; }
-		public Exception Exception { get; private set; }
 
 		public HTTPRequest(Uri uri) : this(uri, HTTPMethods.Get) {
 		}
 
-		public HTTPRequest(Uri uri, HTTPMethods methodType) {
-			Uri = uri;
-			MethodType = methodType;
+		public HTTPRequest(Uri uri, HTTPMethods method) {
+			this.uri = uri;
+			this.method = method;
 		}
 
+		// The game sets only the body's headers (Content-Type, Content-Length).
 		public void SetHeader(string name, string value) {
 			headers[name] = value;
 		}
 
-		public HTTPRequest Send() {
-			if (task == null) {
-				task = Task.Run(Run);
-			}
-			return this;
+		public void Send() {
+			task = Task.Run(Run);
 		}
 
 		async Task Run() {
 			try {
-				var message = new HttpRequestMessage(new HttpMethod(MethodType.ToString().ToUpperInvariant()), Uri);
+				var message = new HttpRequestMessage(method == HTTPMethods.Post ? HttpMethod.Post : HttpMethod.Get, uri);
 				if (RawData != null) {
 					message.Content = new ByteArrayContent(RawData);
-				}
-				foreach (var header in headers) {
-					if (message.Content == null || !message.Content.Headers.TryAddWithoutValidation(header.Key, header.Value)) {
-						message.Headers.TryAddWithoutValidation(header.Key, header.Value);
+					foreach (var header in headers) {
+						message.Content.Headers.TryAddWithoutValidation(header.Key, header.Value);
 					}
 				}
 				using (var answer = await client.SendAsync(message)) {
-					Response = new HTTPResponse((int)answer.StatusCode, await answer.Content.ReadAsByteArrayAsync());
+					Response = new HTTPResponse((int)answer.StatusCode, await answer.Content.ReadAsStringAsync());
 				}
-			} catch (Exception e) {
-				Exception = e;
+			} catch (Exception) {
+				// Unreachable or failed: Response stays null.
 			}
 		}
-
-		public bool IsDone { get { return task != null && task.IsCompleted; } }
 
 		object IEnumerator.Current { get { return null; } }
 
 		bool IEnumerator.MoveNext() {
-			return !IsDone;
+			return !task.IsCompleted;
 		}
 
 		void IEnumerator.Reset() {

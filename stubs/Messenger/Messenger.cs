@@ -15,10 +15,8 @@ public static class Messenger {
 	public static void AddListener<T, U>(string eventType, Action<T, U> handler) { Add(eventType, handler); }
 	public static void AddListener<T, U, V>(string eventType, Action<T, U, V> handler) { Add(eventType, handler); }
 
-	public static void RemoveListener(string eventType, Callback handler) { Remove(eventType, handler); }
 	public static void RemoveListener<T>(string eventType, Action<T> handler) { Remove(eventType, handler); }
 	public static void RemoveListener<T, U>(string eventType, Action<T, U> handler) { Remove(eventType, handler); }
-	public static void RemoveListener<T, U, V>(string eventType, Action<T, U, V> handler) { Remove(eventType, handler); }
 
 	public static void Broadcast(string eventType) { Send(eventType, new Type[0], new object[0]); }
 	public static void Broadcast<T>(string eventType, T arg1) { Send(eventType, new[] { typeof(T) }, new object[] { arg1 }); }

@@ -1,4 +1,4 @@
-// Stand-in for the Parse SDK's ParseClient: Initialize keeps the configuration; no Parse server is contacted.
+// Stand-in for the Parse SDK's ParseClient: no Parse server is contacted, so Initialize has nothing to set up.
 namespace Parse {
 	public static class ParseClient {
 		public struct Configuration {
@@ -7,10 +7,7 @@ namespace Parse {
 			public string Server { get; set; }
 		}
 
-		public static Configuration CurrentConfiguration { get; private set; }
-
 		public static void Initialize(Configuration configuration) {
-			CurrentConfiguration = configuration;
 		}
 	}
 }

@@ -1,13 +1,13 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing): billing answers unpaid. A purchase the player starts is declined; only StandInStore.Deliver (a test's call) delivers one.
 using System;
 using System.Collections.Generic;
-using System.Text.Json;
 
 namespace UnityEngine.Purchasing {
-	public enum ProductType { Consumable, NonConsumable, Subscription }
+	public enum ProductType { Consumable }
 	public enum PurchaseProcessingResult { Complete, Pending }
-	public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
-	public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
+	// The stand-in store never fails to start.
+	public enum InitializationFailureReason { }
+	public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction }
 
 	public interface IPurchasingModule { }
 	public interface IExtensionProvider { }
@@ -32,11 +32,9 @@ namespace UnityEngine.Purchasing {
 
 	public class ProductDefinition {
 		public string id { get; private set; }
-		public ProductType type { get; private set; }
 
-		public ProductDefinition(string id, ProductType type) {
+		public ProductDefinition(string id) {
 			this.id = id;
-			this.type = type;
 		}
 	}
 
@@ -44,7 +42,6 @@ namespace UnityEngine.Purchasing {
 		public ProductDefinition definition { get; private set; }
 		// The unified receipt, set once the store delivers the product.
 		public string receipt { get; internal set; }
-		public string transactionID { get; internal set; }
 
 		internal Product(ProductDefinition definition) {
 			this.definition = definition;
@@ -67,7 +64,7 @@ namespace UnityEngine.Purchasing {
 		}
 
 		public ConfigurationBuilder AddProduct(string id, ProductType type) {
-			products.Add(new ProductDefinition(id, type));
+			products.Add(new ProductDefinition(id));
 			return this;
 		}
 	}
@@ -106,7 +103,7 @@ namespace UnityEngine.Purchasing {
 		// Nobody pays here: an unknown product is unavailable, any other is declined.
 		public void InitiatePurchase(string productId) {
 			var product = Find(productId);
-			listener.OnPurchaseFailed(product ?? new Product(new ProductDefinition(productId, ProductType.Consumable)),
+			listener.OnPurchaseFailed(product ?? new Product(new ProductDefinition(productId)),
 				product == null ? PurchaseFailureReason.ProductUnavailable : PurchaseFailureReason.PaymentDeclined);
 		}
 
@@ -124,18 +121,7 @@ namespace UnityEngine.Purchasing {
 			if (product == null) {
 				return null;
 			}
-			string transaction = "standin." + (++store.transactions);
-			product.transactionID = transaction;
-			product.receipt = JsonSerializer.Serialize(new Dictionary<string, object> {
-				{ "Store", Application.platform == RuntimePlatform.IPhonePlayer ? "AppleAppStore" : "GooglePlay" },
-				{ "TransactionID", transaction },
-				{ "Payload", JsonSerializer.Serialize(new Dictionary<string, object> {
-					{ "json", JsonSerializer.Serialize(new Dictionary<string, object> {
-						{ "orderId", transaction }, { "productId", productId }, { "purchaseToken", transaction }, { "purchaseTime", DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() }
-					}) },
-					{ "signature", "" }
-				}) }
-			});
+			product.receipt = "{\"Store\":\"GooglePlay\",\"TransactionID\":\"standin." + (++store.transactions) + "\",\"Payload\":\"\"}";
 			store.pending.Add(product);
 			try {
 				var result = store.listener.ProcessPurchase(new PurchaseEventArgs(product));

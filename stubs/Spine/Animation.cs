@@ -1,131 +1,34 @@
-// Stand-in for the Spine runtime's animations (Animation, timelines, AnimationState, TrackEntry): keys are interpolated linearly, tracks are not mixed.
+// Stand-in for the Spine runtime's animations (Animation, AnimationState, TrackEntry): keyless animations played on tracks, queued, looped or ended; tracks are not mixed.
 using System;
 using System.Collections.Generic;
 
 namespace Spine {
-	public abstract class Timeline {
-		public abstract void Apply(Skeleton skeleton, float lastTime, float time, List<Event> events);
-	}
-
-	// Keys of one or more numbers, interpolated linearly between frames; before the first key nothing changes.
-	public class ValueTimeline : Timeline {
-		readonly float[] times;
-		readonly float[][] values;
-		readonly bool angle;
-		readonly Action<Skeleton, float[]> set;
-
-		public ValueTimeline(float[] times, float[][] values, bool angle, Action<Skeleton, float[]> set) {
-			this.times = times;
-			this.values = values;
-			this.angle = angle;
-			this.set = set;
-		}
-
-		public override void Apply(Skeleton skeleton, float lastTime, float time, List<Event> events) {
-			if (times.Length == 0 || time < times[0]) {
-				return;
-			}
-			int frame = Array.FindLastIndex(times, t => t <= time);
-			if (frame == times.Length - 1) {
-				set(skeleton, values[frame]);
-				return;
-			}
-			float percent = (time - times[frame]) / (times[frame + 1] - times[frame]);
-			var from = values[frame];
-			var result = new float[from.Length];
-			for (int i = 0; i < from.Length; i++) {
-				float delta = values[frame + 1][i] - from[i];
-				if (angle) {
-					// The shorter way round.
-					delta = ((delta % 360) + 540) % 360 - 180;
-				}
-				result[i] = from[i] + delta * percent;
-			}
-			set(skeleton, result);
-		}
-	}
-
-	// Attachment keys are stepped: the last key at or before the time holds.
-	public class AttachmentTimeline : Timeline {
-		readonly int slotIndex;
-		readonly float[] times;
-		readonly string[] names;
-
-		public AttachmentTimeline(int slotIndex, float[] times, string[] names) {
-			this.slotIndex = slotIndex;
-			this.times = times;
-			this.names = names;
-		}
-
-		public override void Apply(Skeleton skeleton, float lastTime, float time, List<Event> events) {
-			int frame = Array.FindLastIndex(times, t => t <= time);
-			if (frame >= 0) {
-				skeleton.Slots[slotIndex].Attachment = names[frame] == null ? null : skeleton.GetAttachment(slotIndex, names[frame]);
-			}
-		}
-	}
-
-	// Fires the events keyed after lastTime up to and including time; a time below lastTime means the loop wrapped.
-	public class EventTimeline : Timeline {
-		readonly float[] times;
-		readonly Event[] keyed;
-
-		public EventTimeline(float[] times, Event[] keyed) {
-			this.times = times;
-			this.keyed = keyed;
-		}
-
-		public override void Apply(Skeleton skeleton, float lastTime, float time, List<Event> events) {
-			for (int i = 0; i < times.Length; i++) {
-				bool fires = lastTime <= time ? times[i] > lastTime && times[i] <= time : times[i] > lastTime || times[i] <= time;
-				if (fires) {
-					events.Add(keyed[i]);
-				}
-			}
-		}
-	}
-
+	// Keyless: it poses nothing, fires no events and lasts Duration (0 unless set).
 	public class Animation {
 		public string Name { get; private set; }
 		public float Duration;
-		public List<Timeline> Timelines = new List<Timeline>();
 
 		public Animation(string name) {
 			Name = name;
-		}
-
-		public void Apply(Skeleton skeleton, float lastTime, float time, bool loop, List<Event> events) {
-			if (loop && Duration != 0) {
-				time %= Duration;
-				if (lastTime > 0) lastTime %= Duration;
-			}
-			foreach (var timeline in Timelines) {
-				timeline.Apply(skeleton, lastTime, time, events);
-			}
 		}
 	}
 
 	public class TrackEntry {
 		public Animation Animation;
 		public bool Loop;
-		public float Time, Delay, TimeScale = 1;
+		public float Time, Delay;
 		public float LastTime = -1;
 		public float EndTime { get { return Animation.Duration; } }
 		internal TrackEntry next;
-
-		public override string ToString() {
-			return Animation.Name;
-		}
 	}
 
 	public class AnimationState {
 		readonly SkeletonData data;
 		readonly List<TrackEntry> tracks = new List<TrackEntry>();
-		readonly List<Event> events = new List<Event>();
-		public float TimeScale = 1;
 
 		public delegate void EventDelegate(AnimationState state, int trackIndex, Event e);
-		public event EventDelegate Event;
+		// Raised for events keyed in an animation; keyless animations raise none, so no subscriber is kept.
+		public event EventDelegate Event { add { } remove { } }
 
 		public AnimationState(SkeletonData data) {
 			this.data = data;
@@ -133,12 +36,6 @@ namespace Spine {
 
 		public TrackEntry GetCurrent(int trackIndex) {
 			return trackIndex < tracks.Count ? tracks[trackIndex] : null;
-		}
-
-		public void ClearTrack(int trackIndex) {
-			if (trackIndex < tracks.Count) {
-				tracks[trackIndex] = null;
-			}
 		}
 
 		// Replaces the track's animation and drops what was queued behind it.
@@ -174,14 +71,14 @@ namespace Spine {
 			return new TrackEntry { Animation = animation, Loop = loop };
 		}
 
+		// A queued entry takes over once its delay has passed; an entry that does not loop ends at its end time.
 		public void Update(float delta) {
-			delta *= TimeScale;
 			for (int i = 0; i < tracks.Count; i++) {
 				var current = tracks[i];
 				if (current == null) {
 					continue;
 				}
-				current.Time += delta * current.TimeScale;
+				current.Time += delta;
 				var next = current.next;
 				if (next != null) {
 					next.Time = current.LastTime - next.Delay;
@@ -194,20 +91,12 @@ namespace Spine {
 			}
 		}
 
-		public void Apply(Skeleton skeleton) {
-			for (int i = 0; i < tracks.Count; i++) {
-				var current = tracks[i];
-				if (current == null) {
-					continue;
+		// Keyless animations pose nothing: applying marks the time each track has reached.
+		public void Apply() {
+			foreach (var current in tracks) {
+				if (current != null) {
+					current.LastTime = current.Time;
 				}
-				float time = current.Loop ? current.Time : Math.Min(current.Time, current.EndTime);
-				float lastTime = current.Loop ? current.LastTime : Math.Min(current.LastTime, current.EndTime);
-				current.Animation.Apply(skeleton, lastTime, time, current.Loop, events);
-				foreach (var e in events.ToArray()) {
-					if (Event != null) Event(this, i, e);
-				}
-				events.Clear();
-				current.LastTime = current.Time;
 			}
 		}
 	}

@@ -35,7 +35,6 @@ namespace Steamworks {
 	}
 
 	public struct MicroTxnAuthorizationResponse_t {
-		public uint m_unAppID;
 		public ulong m_ulOrderID;
 		public byte m_bAuthorized;
 	}
@@ -43,14 +42,9 @@ namespace Steamworks {
 	// A registered callback waits for the client to dispatch its message; with no client it is never called.
 	public class Callback<T> {
 		public delegate void DispatchDelegate(T param);
-		readonly DispatchDelegate func;
-
-		Callback(DispatchDelegate func) {
-			this.func = func;
-		}
 
 		public static Callback<T> Create(DispatchDelegate func) {
-			return new Callback<T>(func);
+			return new Callback<T>();
 		}
 	}
 }

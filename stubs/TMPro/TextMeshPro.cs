@@ -1,18 +1,12 @@
-// Stand-in for TextMesh Pro (TMPro): text components that hold their text and settings; nothing is drawn.
+// Stand-in for TextMesh Pro (TMPro): world text (beside a MeshRenderer) that holds its text and settings; nothing is drawn.
 using UnityEngine.UI;
 
 namespace TMPro {
-	public enum TextAlignmentOptions { TopLeft, Top, TopRight, Left, Center, Right, BottomLeft, Bottom, BottomRight }
+	public enum TextAlignmentOptions { TopLeft, Center }
 
-	public class TMP_Text : MaskableGraphic {
+	public class TextMeshPro : MaskableGraphic {
 		public string text = "";
-		public bool enableWordWrapping = true;
-		public TextAlignmentOptions alignment = TextAlignmentOptions.TopLeft;
+		public bool enableWordWrapping;
+		public TextAlignmentOptions alignment;
 	}
-
-	// Text in the world (beside a MeshRenderer).
-	public class TextMeshPro : TMP_Text { }
-
-	// Text on a UI canvas.
-	public class TextMeshProUGUI : TMP_Text { }
 }

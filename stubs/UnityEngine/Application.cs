@@ -1,8 +1,6 @@
 // Stand-in for the Unity engine's Application and Screen: level loading through the host's scene hook; settable platform and screen.
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Linq;
 
 namespace UnityEngine {
 	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
@@ -14,18 +12,9 @@ namespace UnityEngine {
 		public static bool isEditor;
 		public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
 		public static int targetFrameRate = -1;
-		public static string version = "1.0";
 		public static string identifier = "com.example.game";
-		public static string persistentDataPath {
-			get { string p = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Game"); Directory.CreateDirectory(p); return p; }
-		}
 
 		public static void LoadLevel(string name) => EngineHost.LoadLevel(name);
-		public static void OpenURL(string url) => Debug.Log("OpenURL " + url);
-		public static void Quit() {
-			foreach (Component c in EngineHost.Live().SelectMany(g => g.components).OfType<MonoBehaviour>().ToList()) EngineHost.Call(c, "OnApplicationQuit");
-			EngineHost.quitRequested = true;
-		}
 		internal static void Reset() { loadedLevelName = ""; levels.Clear(); isEditor = false; platform = RuntimePlatform.LinuxPlayer; targetFrameRate = -1; }
 	}
 

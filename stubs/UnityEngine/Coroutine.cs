@@ -1,12 +1,10 @@
-// Stand-in for the Unity engine's coroutine types: Coroutine, WaitForSeconds and CustomYieldInstruction.
+// Stand-in for the Unity engine's coroutine types: Coroutine and WaitForSeconds.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine {
-	public class YieldInstruction { }
-
-	public sealed class Coroutine : YieldInstruction {
+	public sealed class Coroutine {
 		internal readonly MonoBehaviour owner;
 		internal readonly string method;
 		internal bool done;
@@ -17,7 +15,7 @@ namespace UnityEngine {
 		internal Coroutine(MonoBehaviour owner, IEnumerator root, string method) { this.owner = owner; this.method = method; stack.Push(root); }
 
 		// Runs to the next yield that waits: null (or any other value) waits a frame, WaitForSeconds by game time,
-		// a Coroutine until it ends; a nested IEnumerator (a CustomYieldInstruction is one) runs inside this one.
+		// a Coroutine until it ends; a nested IEnumerator runs inside this one.
 		internal void Resume() {
 			while (!done && stack.Count > 0) {
 				if (Time.timeAsDouble < until || (waitFor != null && !waitFor.done)) return;
@@ -37,15 +35,8 @@ namespace UnityEngine {
 		}
 	}
 
-	public sealed class WaitForSeconds : YieldInstruction {
+	public sealed class WaitForSeconds {
 		internal readonly float seconds;
 		public WaitForSeconds(float seconds) => this.seconds = seconds;
-	}
-
-	public abstract class CustomYieldInstruction : IEnumerator {
-		public abstract bool keepWaiting { get; }
-		public object Current => null;
-		public bool MoveNext() => keepWaiting;
-		public virtual void Reset() { }
 	}
 }

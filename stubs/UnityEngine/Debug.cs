@@ -4,25 +4,21 @@ using System;
 namespace UnityEngine {
 	public static class Debug {
 		public static void Log(object message) => Console.WriteLine(message);
-		public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
 		public static void LogError(object message) => Console.WriteLine("Error: " + message);
 		public static void LogException(Exception e) { EngineHost.lastError = e; Console.WriteLine("Exception: " + e); }
 	}
 
 	public static class Time {
 		internal static double timeAsDouble, realtime;
-		public static float timeScale = 1f;
 		public static float deltaTime { get; private set; }
 		public static float time => (float)timeAsDouble;
 		public static float realtimeSinceStartup => (float)realtime;
-		public static int frameCount { get; private set; }
 
 		internal static void Advance(float step) {
-			deltaTime = step * timeScale;
-			timeAsDouble += deltaTime;
+			deltaTime = step;
+			timeAsDouble += step;
 			realtime += step;
-			frameCount++;
 		}
-		internal static void Reset() { timeAsDouble = realtime = 0; deltaTime = 0; frameCount = 0; timeScale = 1f; }
+		internal static void Reset() { timeAsDouble = realtime = 0; deltaTime = 0; }
 	}
 }

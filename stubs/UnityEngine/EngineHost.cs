@@ -11,13 +11,9 @@ namespace UnityEngine {
 		public static float Step = 1f / 30f;
 		public static Action<string> sceneBuilder;   // builds the named scene's objects (set by the start or a test)
 		public static string resourcesRoot;          // null: the nearest Resources folder at or above the working or binary folder
-		public static bool quitRequested;            // Application.Quit was called
 		public static Exception lastError;           // the last exception a script threw (it is logged, as Unity does)
 		internal static readonly List<GameObject> objects = new List<GameObject>();
-		internal static readonly List<Tuple<double, Object>> delayed = new List<Tuple<double, Object>>();
-		internal static readonly List<Pending> invokes = new List<Pending>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
-		internal class Pending { public MonoBehaviour owner; public string method; public double at; }
 
 		internal static bool dirty;
 		internal static List<GameObject> Live() {
@@ -28,14 +24,12 @@ namespace UnityEngine {
 
 		public static void Frame() {
 			Time.Advance(Step);
-			foreach (var d in delayed.Where(d => d.Item1 <= Time.timeAsDouble).ToList()) { delayed.Remove(d); Object.Destroy(d.Item2); }
 			var list = Live().SelectMany(g => g.components.ToList()).OfType<MonoBehaviour>().ToList();
 			foreach (MonoBehaviour c in list.Where(c => c.on && !c.started)) {
 				c.started = true;
 				if (Call(c, "Start") is IEnumerator e) Start(c, e, "Start");
 			}
 			foreach (MonoBehaviour c in list) if (c.on && c.started) Call(c, "Update");
-			foreach (Pending p in invokes.Where(p => p.at <= Time.timeAsDouble).ToList()) if (invokes.Remove(p) && p.owner != null) Call(p.owner, p.method);
 			foreach (Coroutine c in coroutines.ToList()) c.Resume();
 			coroutines.RemoveAll(c => c.done);
 			foreach (MonoBehaviour c in list) if (c.on && c.started) Call(c, "LateUpdate");
@@ -51,9 +45,8 @@ namespace UnityEngine {
 
 		public static void Reset() {
 			for (int i = 0; i < 3 && Live().Count > 0; i++) foreach (GameObject g in Live().ToList()) Object.Destroy(g);   // OnDestroy may make objects
-			objects.Clear(); delayed.Clear(); invokes.Clear(); coroutines.Clear(); Resources.cache.Clear();
+			objects.Clear(); coroutines.Clear(); Resources.cache.Clear();
 			Time.Reset(); Input.Reset(); Screen.Reset(); Application.Reset();
-			quitRequested = false;
 			lastError = null;
 		}
 
@@ -89,11 +82,6 @@ namespace UnityEngine {
 				return null;
 			}
 		}
-		internal static void Send(IEnumerable<GameObject> targets, string name, object arg, SendMessageOptions options) {
-			var receivers = targets.SelectMany(g => g.components).OfType<MonoBehaviour>().Where(c => Find(c.GetType(), name) != null).ToList();
-			foreach (MonoBehaviour c in receivers) if (!c.destroyed) Call(c, name, arg, arg != null);
-			if (receivers.Count == 0 && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + name + " has no receiver!");
-		}
 
 		internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string method) {
 			if (!owner.gameObject.activeInHierarchy) { Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!"); return null; }
@@ -107,13 +95,12 @@ namespace UnityEngine {
 		}
 
 		// Instantiate: copies the object tree and its components' serialized fields (references into the tree follow the copy).
-		internal static Object Copy(Object original, Vector3? position, Quaternion? rotation) {
+		internal static Object Copy(Object original) {
 			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
 			var map = new Dictionary<Object, Object>();
 			GameObject copy = CopyTree(original as GameObject ?? ((Component)original).gameObject, map);
 			copy.name += "(Clone)";
 			foreach (var pair in map.Where(p => p.Key is Component && !(p.Key is Transform))) CopyFields(pair.Key, pair.Value, map);
-			if (position != null) { copy.transform.position = position.Value; copy.transform.rotation = rotation.Value; }
 			foreach (GameObject g in map.Values.OfType<GameObject>()) { g.template = false; objects.Add(g); }
 			copy.Refresh();
 			return map[original];
@@ -134,7 +121,7 @@ namespace UnityEngine {
 			foreach (Transform child in source.transform.children) CopyTree(child.gameObject, map).transform.SetParent(go.transform, false);
 			return go;
 		}
-		// Serialized fields as Unity has them: public or [SerializeField] fields of scripts (every field of the engine's
+		// Serialized fields as Unity has them: public fields of scripts (every field of the engine's
 		// own components) holding values, strings, objects, arrays or lists.
 		static void CopyFields(Object from, Object to, Dictionary<Object, Object> map) {
 			bool engine = from.GetType().Assembly == typeof(Object).Assembly;
@@ -142,7 +129,7 @@ namespace UnityEngine {
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
 					Type ft = f.FieldType;
 					bool kept = ft.IsValueType || ft == typeof(string) || typeof(Object).IsAssignableFrom(ft) || ft.IsArray || typeof(IList).IsAssignableFrom(ft);
-					if (kept && (f.IsPublic || engine || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(NonSerializedAttribute)) && !f.IsInitOnly) f.SetValue(to, Remap(f.GetValue(from), map));
+					if (kept && (f.IsPublic || engine) && !f.IsInitOnly) f.SetValue(to, Remap(f.GetValue(from), map));
 				}
 		}
 		static object Remap(object value, Dictionary<Object, Object> map) {

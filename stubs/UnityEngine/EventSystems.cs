@@ -5,27 +5,21 @@ namespace UnityEngine.EventSystems {
 	public class UIBehaviour : MonoBehaviour { }
 
 	public class BaseEventData {
-		public readonly EventSystem eventSystem;
-		public BaseEventData(EventSystem eventSystem) => this.eventSystem = eventSystem;
+		public BaseEventData(EventSystem eventSystem) { }
 	}
 	public class PointerEventData : BaseEventData {
-		public enum InputButton { Left, Right, Middle }
-		public InputButton button;
-		public Vector2 position = Input.mousePosition;
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 	}
 
-	public interface IEventSystemHandler { }
-	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-	public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
-	public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
+	public interface ISelectHandler { void OnSelect(BaseEventData eventData); }
+	public interface IDeselectHandler { void OnDeselect(BaseEventData eventData); }
 
 	public class EventSystem : UIBehaviour {
 		public static EventSystem current { get; set; }
 		public GameObject currentSelectedGameObject { get; private set; }
 
 		void OnEnable() => current = this;
-		void OnDisable() { if (current == this) current = FindObjectOfType<EventSystem>(); }
+		void OnDisable() { if (current == this) current = null; }
 
 		public void SetSelectedGameObject(GameObject go) => SetSelectedGameObject(go, new BaseEventData(this));
 		public void SetSelectedGameObject(GameObject go, BaseEventData data) {
@@ -35,11 +29,11 @@ namespace UnityEngine.EventSystems {
 			if (old != null) foreach (IDeselectHandler h in old.GetComponents<IDeselectHandler>()) h.OnDeselect(data);
 			if (go != null) foreach (ISelectHandler h in go.GetComponents<ISelectHandler>()) h.OnSelect(data);
 		}
-		// Over the interface: inside an active raycast target (an overlay canvas's units are screen pixels).
-		public bool IsPointerOverGameObject(int pointerId = -1) {
+		// Over the interface: inside an enabled graphic (an overlay canvas's units are screen pixels).
+		public bool IsPointerOverGameObject() {
 			var corners = new Vector3[4];
 			return FindObjectsOfType<UI.Graphic>().Any(g => {
-				if (!g.raycastTarget || !g.enabled || g.rectTransform == null) return false;
+				if (!g.enabled || g.rectTransform == null) return false;
 				g.rectTransform.GetWorldCorners(corners);
 				return Rect.MinMaxRect(corners[0].x, corners[0].y, corners[2].x, corners[2].y).Contains(Input.mousePosition);
 			});

@@ -12,7 +12,6 @@ namespace UnityEngine {
 		public int layer;
 		public Transform transform { get; private set; }
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name, params Type[] components) : this(name, false) {
 			foreach (Type t in components) AddComponent(t);
 		}
@@ -23,10 +22,8 @@ namespace UnityEngine {
 			if (!template) EngineHost.objects.Add(this);
 		}
 
-		public GameObject gameObject => this;
 		public bool activeSelf => active;
 		public bool activeInHierarchy => active && !destroyed && !template && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-		public bool CompareTag(string t) => tag == t;
 		public void SetActive(bool value) {
 			if (active == value) return;
 			active = value;
@@ -62,12 +59,11 @@ namespace UnityEngine {
 		public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => Tree(includeInactive || template).SelectMany(g => g.GetComponents<T>()).ToArray();
 
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) {
-			EngineHost.Send(new[] { this }, methodName, value, options);
-		}
-		public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) {
-			EngineHost.Send(Tree(false), methodName, value, options);
+		// Calls the method on every script of the object that has it; an error is logged when none has.
+		public void SendMessage(string methodName) {
+			var receivers = components.OfType<MonoBehaviour>().Where(c => EngineHost.Find(c.GetType(), methodName) != null).ToList();
+			foreach (MonoBehaviour c in receivers) if (!c.destroyed) EngineHost.Call(c, methodName);
+			if (receivers.Count == 0) Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 
 		internal override void DestroyNow() {

@@ -3,8 +3,6 @@ using System;
 using System.Linq;
 
 namespace UnityEngine {
-	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-
 	public class Object {
 		internal bool destroyed;
 		string objectName = "";
@@ -18,10 +16,8 @@ namespace UnityEngine {
 		public static bool operator !=(Object a, Object b) => !(a == b);
 		public static implicit operator bool(Object o) => Alive(o);
 
-		public static void Destroy(Object obj, float t = 0f) {
-			if ((object)obj == null) return;
-			if (t > 0f) EngineHost.delayed.Add(Tuple.Create(Time.timeAsDouble + t, obj));
-			else obj.DestroyNow();
+		public static void Destroy(Object obj) {
+			if ((object)obj != null) obj.DestroyNow();
 		}
 		internal virtual void DestroyNow() => destroyed = true;
 		public static void DontDestroyOnLoad(Object obj) {
@@ -29,22 +25,17 @@ namespace UnityEngine {
 			if (go != null) go.transform.root.gameObject.keep = true;
 		}
 
-		public static Object Instantiate(Object original) => EngineHost.Copy(original, null, null);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => EngineHost.Copy(original, position, rotation);
+		public static Object Instantiate(Object original) => EngineHost.Copy(original);
 		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate((Object)original, position, rotation); }
 
 		// Components (or GameObjects) on live, active objects.
 		public static Object[] FindObjectsOfType(Type type) {
 			var live = EngineHost.Live().Where(g => g.activeInHierarchy);
 			return (type.IsAssignableFrom(typeof(GameObject)) ? live.Cast<Object>() : live.SelectMany(g => g.components).Where(c => !c.destroyed && type.IsInstanceOfType(c))).Cast<Object>().ToArray();
 		}
-		public static Object FindObjectOfType(Type type) => FindObjectsOfType(type).FirstOrDefault();
 		public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
-		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 	}
 
-	[AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
 	public class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
 	public class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
 }

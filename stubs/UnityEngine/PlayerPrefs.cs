@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine's PlayerPrefs: kept in a JSON file (PlayerPrefs.path), read at first use, written on every change.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Text.Json;
 
@@ -18,20 +17,18 @@ namespace UnityEngine {
 				if (!File.Exists(file)) return values;
 				using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file)))
 					foreach (JsonProperty p in doc.RootElement.EnumerateObject())
-						values[p.Name] = p.Value.ValueKind == JsonValueKind.String ? p.Value.GetString()
-							: p.Value.GetRawText().IndexOfAny(new[] { '.', 'e', 'E' }) >= 0 ? (object)p.Value.GetSingle() : p.Value.GetInt32();
+						values[p.Name] = p.Value.ValueKind == JsonValueKind.String ? p.Value.GetString() : (object)p.Value.GetInt32();
 				return values;
 			}
 		}
-		public static void Save() {
+		static void Save() {
 			Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(file)));
 			using (var stream = File.Create(file))
 			using (var w = new Utf8JsonWriter(stream, new JsonWriterOptions { Indented = true })) {
 				w.WriteStartObject();
 				foreach (var pair in Values) {
 					if (pair.Value is string s) w.WriteString(pair.Key, s);
-					else if (pair.Value is int i) w.WriteNumber(pair.Key, i);
-					else { w.WritePropertyName(pair.Key); string f = ((float)pair.Value).ToString("R", CultureInfo.InvariantCulture); w.WriteRawValue(f.IndexOfAny(new[] { '.', 'E' }) < 0 ? f + ".0" : f); }
+					else w.WriteNumber(pair.Key, (int)pair.Value);
 				}
 				w.WriteEndObject();
 			}
@@ -40,11 +37,8 @@ namespace UnityEngine {
 
 		public static void SetString(string key, string value) => Set(key, value ?? "");
 		public static void SetInt(string key, int value) => Set(key, value);
-		public static void SetFloat(string key, float value) => Set(key, value);
 		public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
 		public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
-		public static float GetFloat(string key, float defaultValue = 0f) => Values.TryGetValue(key, out object v) && !(v is string) ? Convert.ToSingle(v) : defaultValue;
-		public static bool HasKey(string key) => Values.ContainsKey(key);
 		public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
 		public static void DeleteAll() { Values.Clear(); Save(); }
 	}

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's rendering and audio objects (nothing draws or sounds): Camera, Renderer, Mesh, Texture, Material, Sprite, TextAsset, AudioSource.
+// Stand-in for the Unity engine's rendering and audio objects (nothing draws or sounds): Camera, Renderer, Mesh, Texture, Material, Sprite, AudioSource.
 using System.Linq;
 
 namespace UnityEngine {
@@ -56,12 +56,9 @@ namespace UnityEngine {
 	public class Mesh : Object {
 		Vector3[] verts = new Vector3[0];
 		public int[] triangles = new int[0];
-		public Vector2[] uv = new Vector2[0];
-		public Color[] colors = new Color[0];
 		public Vector3[] normals = new Vector3[0];
 		public Bounds bounds;
 		public Vector3[] vertices { get { return verts; } set { verts = value ?? new Vector3[0]; RecalculateBounds(); } }
-		public void Clear() { verts = new Vector3[0]; triangles = new int[0]; uv = new Vector2[0]; colors = new Color[0]; normals = new Vector3[0]; bounds = new Bounds(); }
 		public void RecalculateBounds() {
 			bounds = verts.Length == 0 ? new Bounds() : new Bounds(verts[0], Vector3.zero);
 			foreach (Vector3 v in verts) bounds.Encapsulate(v);
@@ -82,17 +79,9 @@ namespace UnityEngine {
 	}
 	public class Texture2D : Texture { }
 	public class Material : Object { }
-	public class Sprite : Object {
-		public Texture2D texture;
-		public Rect rect;
-	}
-	public class TextAsset : Object {
-		public string text = "";
-	}
+	public class Sprite : Object { }
 
-	public class AudioClip : Object {
-		public float length;
-	}
+	public class AudioClip : Object { }
 	public class AudioSource : Behaviour {
 		public AudioClip clip;
 		public float volume = 1f;

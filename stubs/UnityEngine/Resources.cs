@@ -22,7 +22,7 @@ namespace UnityEngine {
 			}
 		}
 
-		// A GameObject (or one of its components) comes from <path>.json; a TextAsset holds that file's text; other assets are placeholders.
+		// A GameObject (or one of its components) comes from <path>.json; other assets are placeholders.
 		public static Object Load(string path) => Prefab(path);
 		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
 		public static Object Load(string path, Type type) {
@@ -30,8 +30,6 @@ namespace UnityEngine {
 			if (typeof(Component).IsAssignableFrom(type)) return Prefab(path)?.GetComponent(type);
 			var asset = (Object)Activator.CreateInstance(type == typeof(Texture) ? typeof(Texture2D) : type, true);
 			asset.name = Path.GetFileName(path);
-			string file = Path.Combine(Root, path + ".json");
-			if (asset is TextAsset text && File.Exists(file)) text.text = File.ReadAllText(file);
 			return asset;
 		}
 		// Every asset in the folder (and below): its files, whatever their extension, loaded by name.

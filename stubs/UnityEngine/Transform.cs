@@ -1,10 +1,9 @@
 // Stand-in for the Unity engine's Transform and RectTransform: hierarchy and local/world placement (no layout engine).
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine {
-	public class Transform : Component, IEnumerable {
+	public class Transform : Component {
 		internal readonly List<Transform> children = new List<Transform>();
 		Transform parentT;
 		public Vector3 localPosition;
@@ -39,9 +38,6 @@ namespace UnityEngine {
 		static float Div(float a, float b) => b == 0f ? a : a / b;
 
 		public Transform root => parentT == null ? this : parentT.root;
-		public int childCount => children.Count;
-		public Transform GetChild(int index) => children[index];
-		public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 		public bool IsChildOf(Transform p) => this == p || (parentT != null && parentT.IsChildOf(p));
 		public Transform Find(string path) {
 			Transform t = this;
@@ -58,7 +54,6 @@ namespace UnityEngine {
 			set { localRotation = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value; }
 		}
 		public Vector3 lossyScale => parentT == null ? localScale : Vector3.Scale(parentT.lossyScale, localScale);
-		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 		public Vector3 TransformPoint(Vector3 p) {
 			Vector3 v = localPosition + localRotation * Vector3.Scale(localScale, p);
 			return parentT == null ? v : parentT.TransformPoint(v);
@@ -70,19 +65,18 @@ namespace UnityEngine {
 	}
 
 	public sealed class RectTransform : Transform {
-		public Vector2 pivot = new Vector2(0.5f, 0.5f), sizeDelta = new Vector2(100f, 100f);
+		public Vector2 sizeDelta = new Vector2(100f, 100f);
 		internal override void CopyFrom(Transform t) {
 			base.CopyFrom(t);
-			if (t is RectTransform r) { pivot = r.pivot; sizeDelta = r.sizeDelta; }
+			if (t is RectTransform r) sizeDelta = r.sizeDelta;
 		}
-		// Anchors are not modelled: the rect is sizeDelta around the pivot.
-		public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
+		// Anchors are not modelled: the rect is sizeDelta around the centre.
 		public void GetWorldCorners(Vector3[] corners) {
-			Rect r = rect;
-			corners[0] = TransformPoint(new Vector3(r.xMin, r.yMin));
-			corners[1] = TransformPoint(new Vector3(r.xMin, r.yMax));
-			corners[2] = TransformPoint(new Vector3(r.xMax, r.yMax));
-			corners[3] = TransformPoint(new Vector3(r.xMax, r.yMin));
+			float w = sizeDelta.x / 2, h = sizeDelta.y / 2;
+			corners[0] = TransformPoint(new Vector3(-w, -h));
+			corners[1] = TransformPoint(new Vector3(-w, h));
+			corners[2] = TransformPoint(new Vector3(w, h));
+			corners[3] = TransformPoint(new Vector3(w, -h));
 		}
 	}
 }
