@@ -11,10 +11,6 @@ public class ConsoleTests : SessionTest {
 		Enter();
 	}
 
-	string LastNotification () {
-		return GameGui.main.notifications.Last().text;
-	}
-
 	[Fact]
 	public void TypedCommandsSendTheirMessages () {
 		Assert.True(GameConsole.Run("/day 0.5"));

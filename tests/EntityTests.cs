@@ -34,10 +34,6 @@ public class EntityTests : SessionTest {
 		return details;
 	}
 
-	static bool Notified (string text) {
-		return GameGui.main.notifications.Any(n => n.text == text);
-	}
-
 	[Fact]
 	public void AScriptedLoginLeavesTheEcosystemHoldingAndMovingItsEntities () {
 		Enter("[\"EntityStatus\",[[100,2,\"crow\",1,{\"x\":100,\"y\":100}]]]",

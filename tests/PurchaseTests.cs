@@ -19,10 +19,6 @@ public class PurchaseTests : SessionTest {
 		return Object.FindObjectsOfType<ConfigurableDialog>().FirstOrDefault(d => d.data.GetString("title") == title);
 	}
 
-	static bool Notified (string text) {
-		return ReplaceableSingleton<GameGui>.main.notifications.Any(n => n.text == text);
-	}
-
 	[Fact]
 	public void RequestedPurchaseIsDeclinedWithTheFailureDialog () {
 		Enter();

@@ -68,6 +68,16 @@ public abstract class SessionTest : GameTest {
 		Assert.True(found != null, start + " not in " + string.Join(" ", server.Received()));
 	}
 
+	/// <summary>The text of the newest notification.</summary>
+	protected static string LastNotification () {
+		return GameGui.main.notifications[GameGui.main.notifications.Count - 1].text;
+	}
+
+	/// <summary>Whether a notification with the given text is shown.</summary>
+	protected static bool Notified (string text) {
+		return GameGui.main.notifications.Exists(n => n.text == text);
+	}
+
 	/// <summary>Whether the server has received a message that starts with the given text.</summary>
 	protected bool HasReceived (string start) {
 		return Array.Exists(server.Received(), m => m.StartsWith(start));
