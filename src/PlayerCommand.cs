@@ -6,12 +6,14 @@ using UnityEngine;
 /// in world units, as PlayerPosition sends it). With the player placed, the zone is entered:
 /// it becomes active and zoneEntered is broadcast.
 /// </summary>
-public class PlayerCommand : ZoneCommand {
-  public PlayerCommand(object[] data) : base(data) {}
+public class PlayerCommand : ZoneCommand
+{
+    public PlayerCommand(object[] data) : base(data) {}
 
-  public override void Run() {
-    ReplaceableSingleton<Player>.main.Setup(Convert.ToInt32(data[0]), (string)data[1], (string)data[2], (bool)data[3],
-        new Vector2(Convert.ToSingle(data[4]), Convert.ToSingle(data[5])));
-    ReplaceableSingleton<Zone>.main.Activate();
-  }
+    public override void Run()
+    {
+        ReplaceableSingleton<Player>.main.Setup(Convert.ToInt32(data[0]), (string)data[1], (string)data[2], (bool)data[3],
+                new Vector2(Convert.ToSingle(data[4]), Convert.ToSingle(data[5])));
+        ReplaceableSingleton<Zone>.main.Activate();
+    }
 }

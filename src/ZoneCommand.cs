@@ -4,22 +4,26 @@ using System;
 /// The zone the player enters, after the configuration: data is [name, width, height, chunkWidth,
 /// chunkHeight] (in blocks). The zone is ready for blocks; the player set-up that follows enters it.
 /// </summary>
-public class ZoneCommand : Command {
-  public ZoneCommand(object[] data) : base(data) {}
+public class ZoneCommand : Command
+{
+    public ZoneCommand(object[] data) : base(data) {}
 
-  public override void Run() {
-    ReplaceableSingleton<Zone>.main.Setup((string)data[0], Convert.ToInt32(data[1]), Convert.ToInt32(data[2]),
-        Convert.ToInt32(data[3]), Convert.ToInt32(data[4]));
-  }
+    public override void Run()
+    {
+        ReplaceableSingleton<Zone>.main.Setup((string)data[0], Convert.ToInt32(data[1]), Convert.ToInt32(data[2]),
+                Convert.ToInt32(data[3]), Convert.ToInt32(data[4]));
+    }
 
-  /// <summary>
-  /// Once configured, or when changing zone.
-  /// </summary>
-  public override bool CanRun(GameManager.GameState state) {
-    return state == GameManager.GameState.Configuring || state == GameManager.GameState.Transitioning;
-  }
+    /// <summary>
+    /// Once configured, or when changing zone.
+    /// </summary>
+    public override bool CanRun(GameManager.GameState state)
+    {
+        return state == GameManager.GameState.Configuring || state == GameManager.GameState.Transitioning;
+    }
 
-  public override Bucket GetBucket() {
-    return Bucket.Networking;
-  }
+    public override Bucket GetBucket()
+    {
+        return Bucket.Networking;
+    }
 }
