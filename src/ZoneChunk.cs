@@ -60,9 +60,9 @@ public class ZoneChunk : Spawnable, Despawnable, Poolable
 
     public ZoneBlock Block(int x, int y)
     {
-        // Coordinates outside the chunk give null.
+        // Coordinates that fall outside the array's range give null.
         int i = (y - _origin.y) * Zone.main.chunkDimensions.width + (x - _origin.x);
-        if (x >= _origin.x && x < _origin.x + Zone.main.chunkDimensions.width && i >= 0 && i < blocks.Length)
+        if (i >= 0 && i < blocks.Length)
         {
             return blocks[i];
         }

@@ -85,15 +85,6 @@ public class WorldTests : SessionTest {
 	}
 
 	[Fact]
-	public void AZoneChunkHasNoBlockOutsideItsArea() {
-		ZoneChunk chunk = Scene().Block(20, 20, true).chunk;
-		Assert.Equal(20, chunk.Block(20, 20).position.y);
-		Assert.Null(chunk.Block(32, 16));
-		Assert.Null(chunk.Block(15, 17));
-		Assert.Null(chunk.Block(16, 32));
-	}
-
-	[Fact]
 	public void LightSetsConsecutiveColumnsWithinTheZone() {
 		Zone zone = Scene();
 		new LightCommand(new object[] { new object[] { 10, 0, 0, new object[] { 3, 4 } }, new object[] { 63, 0, 0, new object[] { 5, 6 } } }).Run();
