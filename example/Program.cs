@@ -5,18 +5,14 @@ using UnityEngine;
 
 /// <summary>
 /// The start: does the engine's part (scenes, frame loop, typed input) and hands the rest to the game.
-/// Usage: Example [name password]. Without a name it begins in the game scene and uses the cached login.
+/// Usage: Example [name [password]]. A name and password log in; a name alone registers a new player
+/// of that name; without a name it begins in the game scene and uses the cached login.
 /// </summary>
 public static class Program {
 
 	public static void Main (string[] args) {
-		EngineHost.sceneBuilder = Scenes.Build;
 		PlayerPrefs.SetString("gateway", "local");
-		Application.LoadLevel(args.Length >= 2 ? "main-menu" : "game");
-		new GameObject("Game Manager").AddComponent<GameManager>();
-		if (args.Length >= 2) {
-			GameManager.main.LoginAsUser(args[0], args[1]);
-		}
+		Begin(args);
 
 		ConcurrentQueue<string> lines = new ConcurrentQueue<string>();
 		Thread reader = new Thread(() => {
@@ -45,6 +41,18 @@ public static class Program {
 			if (wait > 0) {
 				Thread.Sleep(wait);
 			}
+		}
+	}
+
+	/// <summary>Builds the first scene and the game manager, then logs in or registers as the arguments say.</summary>
+	public static void Begin (string[] args) {
+		EngineHost.sceneBuilder = Scenes.Build;
+		Application.LoadLevel(args.Length >= 1 ? "main-menu" : "game");
+		new GameObject("Game Manager").AddComponent<GameManager>();
+		if (args.Length >= 2) {
+			GameManager.main.LoginAsUser(args[0], args[1]);
+		} else if (args.Length == 1) {
+			GameManager.main.RegisterAsUser(args[0]);
 		}
 	}
 }

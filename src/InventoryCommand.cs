@@ -49,4 +49,10 @@ public class InventoryCommand : Command
             Messenger.Broadcast("inventoryInitialized");
         }
     }
+
+    // Items arrive at login, before the zone is entered, too.
+    public override bool CanRun(GameManager.GameState state)
+    {
+        return (state != GameManager.GameState.Aborted);
+    }
 }

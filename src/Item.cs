@@ -115,6 +115,16 @@ public class Item {
 		return name;
 	}
 
+	// An item is known by its code, so a configuration sent again leaves the inventory's items as they are.
+	public override bool Equals(object other) {
+		Item item = other as Item;
+		return item != null && item.code == code;
+	}
+
+	public override int GetHashCode() {
+		return code;
+	}
+
 	public override string ToString() {
 		return code + " (" + name + ")";
 	}

@@ -89,6 +89,7 @@ public class ServerManager : Singleton<ServerManager> {
     if (queue == null) return;
     bool handedOver = false;
     Command command;
+    lock (queue)
     while (queue.TryPeek(out command)) {
       if (command == null) {
         // The connection closes only in a frame that hands over nothing, so what arrived just
@@ -109,14 +110,33 @@ public class ServerManager : Singleton<ServerManager> {
     Disconnect();
   }
 
+  /// <summary>
+  /// The messages that arrive together (the login's set-up and what follows it) are handed over
+  /// together, so that they run in the same pass.
+  /// </summary>
   void Read(TcpClient tcp, ConcurrentQueue<Command> queue) {
     try {
-      var reader = new StreamReader(tcp.GetStream(), Encoding.UTF8);
-      string line;
-      while ((line = reader.ReadLine()) != null) {
-        if (debugConnection) Debug.Log("[ServerManager] < " + line);
-        var command = Parse(line);
-        if (command != null) queue.Enqueue(command);
+      var stream = tcp.GetStream();
+      var decoder = Encoding.UTF8.GetDecoder();
+      var bytes = new byte[65536];
+      var chars = new char[Encoding.UTF8.GetMaxCharCount(bytes.Length)];
+      var pending = new StringBuilder();
+      int count;
+      while ((count = stream.Read(bytes, 0, bytes.Length)) > 0) {
+        pending.Append(chars, 0, decoder.GetChars(bytes, 0, count, chars, 0));
+        var text = pending.ToString();
+        int end = text.LastIndexOf('\n');
+        if (end < 0) continue;
+        pending.Remove(0, end + 1);
+        var batch = new List<Command>();
+        foreach (var line in text.Substring(0, end).Split('\n')) {
+          if (debugConnection) Debug.Log("[ServerManager] < " + line);
+          var command = Parse(line.TrimEnd('\r'));
+          if (command != null) batch.Add(command);
+        }
+        lock (queue) {
+          foreach (var command in batch) queue.Enqueue(command);
+        }
       }
     } catch (Exception e) {
       // A closed socket ends the read with an error; either way the connection is over.

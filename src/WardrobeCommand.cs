@@ -24,4 +24,10 @@ public class WardrobeCommand : Command
             Messenger.Broadcast("wardrobeInitialized");
         }
     }
+
+    // Items arrive at login, before the zone is entered, too.
+    public override bool CanRun(GameManager.GameState state)
+    {
+        return (state != GameManager.GameState.Aborted);
+    }
 }

@@ -10,16 +10,22 @@ public class ZoneCommand : Command
 
     public override void Run()
     {
+        // A new zone while in one is a zone change.
+        if (Zone.IsActive())
+        {
+            Messenger.Broadcast<object>("playerWillChangeZone", data[0]);
+        }
         ReplaceableSingleton<Zone>.main.Setup((string)data[0], Convert.ToInt32(data[1]), Convert.ToInt32(data[2]),
                 Convert.ToInt32(data[3]), Convert.ToInt32(data[4]));
     }
 
     /// <summary>
-    /// Once configured, or when changing zone.
+    /// Once configured, when changing zone, or in a zone, which it then leaves.
     /// </summary>
     public override bool CanRun(GameManager.GameState state)
     {
-        return state == GameManager.GameState.Configuring || state == GameManager.GameState.Transitioning;
+        return state == GameManager.GameState.Configuring || state == GameManager.GameState.Transitioning
+                || state == GameManager.GameState.Active;
     }
 
     public override Bucket GetBucket()

@@ -71,6 +71,16 @@ public class SessionTests : SessionTest {
 	}
 
 	[Fact]
+	public void TheStartWithANameAloneRegistersAndAnEmptyNameIsRefused () {
+		Program.Begin(new[] { "" });
+		Assert.Equal("Please choose a name.", Await("authenticationError", GameManager.GameState.Inactive));
+
+		Program.Begin(new[] { "carol" });
+		Assert.True(EngineHost.RunUntil(() => game.state == GameManager.GameState.Active, 600));
+		Assert.Equal("carol", Player.main.name);
+	}
+
+	[Fact]
 	public void RegisteredPlayerStartsInTheGameSceneWithTheCachedToken () {
 		game.RegisterAsUser("newcomer");
 		Assert.True(EngineHost.RunUntil(() => game.state == GameManager.GameState.Active, 600));
@@ -115,19 +125,18 @@ public class SessionTests : SessionTest {
 	}
 
 	[Fact]
-	public void ChangeZoneTransitionsUntilTheNewZoneIsEntered () {
+	public void GotoChangesZoneThroughTransitioningAndLaterCommandsStillRun () {
 		Enter();
+		var messages = new List<string>();
+		Messenger.AddListener<string>("loadingMessageChanged", messages.Add);
 
-		game.ChangeZone("Deep Caves");
-		Received("[\"ZoneChange\",[\"Deep Caves\"]]");
-		Messenger.Broadcast<object>("playerWillChangeZone", null);
-		Assert.Equal(GameManager.GameState.Transitioning, game.state);
+		Assert.True(GameConsole.Run("/goto Deep Caves"));
 
-		server.Send("[\"Zone\",[\"Deep Caves\",40,40,20,20]]");
-		server.Send("[\"Player\",[1,\"tester\",\"doc\",true,20,-1]]");
-		Assert.True(EngineHost.RunUntil(() => game.state == GameManager.GameState.Active));
-		Assert.Equal("Deep Caves", Zone.main.zoneName);
+		Assert.True(EngineHost.RunUntil(() => Zone.main.zoneName == "Deep Caves" && game.state == GameManager.GameState.Active));
+		Assert.Contains("Requesting world...", messages);
 		Assert.True(Zone.IsActive());
+		server.Send("[\"Kick\", [\"Server restarting\", false]]");
+		Assert.True(EngineHost.RunUntil(() => game.state == GameManager.GameState.Aborted));
 	}
 
 	[Fact]
@@ -152,8 +161,8 @@ public class SessionTests : SessionTest {
 	}
 
 	[Fact]
-	public void KickWithReconnectEntersTheZoneAgain () {
-		Enter();
+	public void KickWithReconnectEntersTheZoneAgainWithOneItemPerCode () {
+		Enter("[\"Inventory\",[{\"512\":[5,\"h\",2],\"1001\":[1]}]]");
 
 		server.Send("[\"Kick\", [\"Moving you\", true]]");
 
@@ -161,6 +170,11 @@ public class SessionTests : SessionTest {
 		Assert.True(EngineHost.RunUntil(() => game.state == GameManager.GameState.Active, 600));
 		Assert.Equal(2, Authentications());
 		Assert.True(Zone.IsActive());
+		// The configuration sent again leaves the inventory as it was: nothing is placed anew.
+		Inventory inventory = Player.main.inventory;
+		Assert.Equal(new[] { "512 (ground/earth)", "1001 (accessories/helmet)" }, inventory.quantities.Keys.Select(i => i.ToString()));
+		Assert.Equal(5, (int)inventory.Quantity(512));
+		Assert.False(HasReceived("[\"InventoryMove\""));
 	}
 
 	[Fact]

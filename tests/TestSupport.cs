@@ -39,9 +39,14 @@ public abstract class SessionTest : GameTest {
 	protected SessionTest () {
 		EngineHost.sceneBuilder = Scenes.Build;
 		server.Start();
-		gateway = new Gateway("localhost:" + server.port);
+		// A free port, so the tests also pass while the servers of the start are running.
+		var free = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		free.Start();
+		int port = ((System.Net.IPEndPoint)free.LocalEndpoint).Port;
+		free.Stop();
+		gateway = new Gateway("localhost:" + server.port, port);
 		gateway.Start();
-		PlayerPrefs.SetString("gateway", "local");
+		PlayerPrefs.SetString("gateway", "127.0.0.1:" + port);
 		Application.LoadLevel("main-menu");
 		game = new GameObject("Game Manager").AddComponent<GameManager>();
 	}

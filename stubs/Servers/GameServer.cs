@@ -1,6 +1,7 @@
 // Stand-in for the game server: TCP on loopback, one JSON message [identity, data] a line. It prints
 // every message it receives and answers an authentication with the configuration (the config data
-// file), the zone and player set-up, then the lines of a script file.
+// file), the zone and player set-up, then the lines of a script file; a zone change with the set-up
+// of the zone named.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -81,13 +82,14 @@ public class GameServer {
 	void Serve (TcpClient connection, StreamWriter writer) {
 		try {
 			var reader = new StreamReader(connection.GetStream(), Encoding.UTF8);
-			string line;
+			string line, name = null;
 			while ((line = reader.ReadLine()) != null) {
 				Console.WriteLine("[game server] < " + line);
 				lock (received) received.Add(line);
 				using (var message = JsonDocument.Parse(line)) {
 					var root = message.RootElement;
-					if (root[0].GetString() == "Authenticate") Authenticate(writer, root[1][0].GetString(), root[1][1].GetString());
+					if (root[0].GetString() == "Authenticate") Authenticate(writer, name = root[1][0].GetString(), root[1][1].GetString());
+					else if (root[0].GetString() == "ZoneChange" && documentIds.ContainsKey(name ?? "")) lock (clients) Write(writer, SetUp(root[1][0].GetString(), name));
 				}
 			}
 		} catch (Exception e) when (e is IOException || e is ObjectDisposedException || e is JsonException || e is InvalidOperationException) {
@@ -108,17 +110,30 @@ public class GameServer {
 			}
 			if (!documentIds.ContainsKey(name)) documentIds[name] = Guid.NewGuid().ToString("N").Substring(0, 24);
 
+			var lines = new StringBuilder();
 			using (var config = JsonDocument.Parse(File.ReadAllText(configPath))) {
-				writer.WriteLine("[\"Configuration\",[" + JsonSerializer.Serialize(config.RootElement) + "]]");
+				lines.Append("[\"Configuration\",[" + JsonSerializer.Serialize(config.RootElement) + "]]\n");
 			}
-			writer.WriteLine(Message("Zone", zoneName, zoneWidth, zoneHeight, chunkWidth, chunkHeight));
-			writer.WriteLine(Message("Player", nextEntityId++, name, documentIds[name], admin, zoneWidth / 2, -1));
+			lines.Append(SetUp(zoneName, name));
 			if (scriptPath != null) {
 				foreach (var line in File.ReadAllLines(scriptPath)) {
-					if (line.Trim().Length > 0) writer.WriteLine(line);
+					if (line.Trim().Length > 0) lines.Append(line + "\n");
 				}
 			}
+			Write(writer, lines.ToString());
 		}
+	}
+
+	/// <summary>The zone set-up for the zone named, then the player set-up, as after an authentication or a zone change.</summary>
+	string SetUp (string zone, string name) {
+		return Message("Zone", zone, zoneWidth, zoneHeight, chunkWidth, chunkHeight) + "\n"
+			+ Message("Player", nextEntityId++, name, documentIds[name], admin, zoneWidth / 2, -1) + "\n";
+	}
+
+	/// <summary>Sends the lines in one write, so that they arrive together, as a server sends a login.</summary>
+	static void Write (StreamWriter writer, string lines) {
+		byte[] bytes = Encoding.UTF8.GetBytes(lines);
+		writer.BaseStream.Write(bytes, 0, bytes.Length);
 	}
 
 	static string Message (string identity, params object[] data) {

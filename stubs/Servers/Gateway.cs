@@ -1,6 +1,6 @@
-// Stand-in for the game's HTTP gateway (logins, registrations, purchases) on loopback: POST
-// sessions {name, password | token}, POST players {name}, POST purchases; the answer is
-// {name, auth_token, server} or {error}. Any non-empty password logs in (there is no account
+// Stand-in for the game's HTTP gateway (logins, registrations, purchases) on loopback, as localhost
+// and 127.0.0.1: POST sessions {name, password | token}, POST players {name}, POST purchases; the
+// answer is {name, auth_token, server} or {error}. Any non-empty password logs in (there is no account
 // store); a token logs in only if this gateway issued it for that name. Nothing is paid.
 using System;
 using System.Collections.Generic;
@@ -19,6 +19,7 @@ public class Gateway {
 	public Gateway (string server, int port = 5001) {
 		this.server = server;
 		listener.Prefixes.Add("http://localhost:" + port + "/");
+		listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
 	}
 
 	public void Start () {
