@@ -80,8 +80,10 @@ public class ConsoleTests : SessionTest {
 
 	[Fact]
 	public void AnimPlaysAnEmoteOnTheAvatar () {
-		GameConsole.Run("/anim wave");
-		Assert.Equal("wave", Player.main.emote);
+		GameConsole.Run("/anim dance");
+		Spine.TrackEntry playing = Player.main.avatar.GetComponentInChildren<EntitySkeleton>().state.GetCurrent(0);
+		Assert.Equal("dance", playing.Animation.Name);
+		Assert.False(playing.Loop);
 	}
 
 	[Fact]
