@@ -73,8 +73,9 @@ public class PiecesTests : GameTest {
 		Messenger.Broadcast("debugInfoToggled");
 		EngineHost.Frame();
 
-		string text = GameObject.Find("Debug Label").GetComponent<Text>().text;
-		Assert.Equal(Player.main.DebugInfo() + "\n" + Zone.main.DebugInfo() + "\n" + ZoneRenderer.main.DebugInfo(), text);
-		Assert.Contains("Sandbox", text);
+		Assert.Equal("Player  #0 at (0.0, 0.0), health 1, xp 0, level 0, crowns 0, points 0\nSkills: \nInventory: \n"
+			+ "Zone Sandbox (Ready) 40x40, chunks active 0, pending 0, explored 0\n"
+			+ "Placed blocks 0, signs 0, block colliders 0, grid off, last hit (0.0, 0.0) Allowed",
+			GameObject.Find("Debug Label").GetComponent<Text>().text);
 	}
 }
