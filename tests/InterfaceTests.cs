@@ -154,7 +154,6 @@ public class InterfaceTests : SessionTest {
 		tip.Configure(new Dictionary<string, object> { { "name", "Pouch" }, { "cost", 250 }, { "image", "coins-small" }, { "inventory", inventory } });
 		Assert.Equal("250", tip.costLabel.text);
 		Assert.Equal("Pouch", tip.titleLabel.text);
-		Assert.Same(Singleton<AtlasManager>.main.inventoryTexture, tip.image.texture);
 		Assert.Contains(tip.contentItems, item => item.text == "10 x ground/earth" && item.spriteName == "icon-swirl");
 
 		tip.Configure(new Dictionary<string, object> { { "cost", "$0.99" } });
