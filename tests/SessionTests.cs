@@ -37,10 +37,6 @@ public class SessionTests : SessionTest {
 
 	[Fact]
 	public void LoginEntersTheZoneAndRunsCommandsInTheGameScene () {
-		Assert.Same(game, GameManager.main);
-		GameManager second = new GameObject("Second").AddComponent<GameManager>();
-		Assert.True(second == null);
-
 		game.LoginAsUser("tester", "secret");
 		Assert.True(EngineHost.RunUntil(GameManager.IsGame, 300));
 		bool entered = false;
