@@ -95,8 +95,9 @@ public class WorldTests : SessionTest {
 
 	[Fact]
 	public void ZoneExploredMarksTheChunksListed() {
-		Zone zone = Scene();
-		new ZoneExploredCommand(new object[] { new object[] { 1, 5 }, new object[] { 15, 16 } }).Run();
+		Enter("[\"ZoneExplored\",[[1,5],[15,24]]]");
+		Zone zone = Zone.main;
+		Assert.True(EngineHost.RunUntil(() => zone.explored[15]));
 		Assert.Equal(new[] { 1, 5, 15 }, Enumerable.Range(0, zone.explored.Length).Where(i => zone.explored[i]));
 	}
 
