@@ -1,6 +1,8 @@
-// Keeps the shared sprite atlases of the interface: the inventory atlas (the texture of every item icon).
 using UnityEngine;
 
+/// <summary>
+/// Keeps the shared sprite atlases of the interface: the inventory atlas (the texture of every item icon).
+/// </summary>
 public class AtlasManager : Singleton<AtlasManager> {
 	public Texture2D inventoryTexture;
 

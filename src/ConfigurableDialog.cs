@@ -1,12 +1,14 @@
-// A dialog built from a definition (the server's or the config's): a title, sections of text with inputs,
-// and the values a person enters. The open one is GameGui's dialog; Action answers, Cancel declines.
-// Definition: {"id": "...", "title": "...", "sections": [{"title": "...", "text": "...",
-//   "input": {"key": "...", "type": "text", "value": ...}}]}.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
+/// <summary>
+/// A dialog built from a definition (the server's or the config's): a title, sections of text with inputs,
+/// and the values a person enters. The open one is GameGui's dialog; Action answers, Cancel declines.
+/// Definition: {"id": "...", "title": "...", "sections": [{"title": "...", "text": "...",
+///   "input": {"key": "...", "type": "text", "value": ...}}]}.
+/// </summary>
 public class ConfigurableDialog : MonoBehaviour {
 	public Dictionary<string, object> data;
 	public Dictionary<string, object> values = new Dictionary<string, object>();

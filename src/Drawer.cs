@@ -1,7 +1,9 @@
-// A slide-out panel of the interface, open while its object is active; the last one opened closes first.
 using System.Collections.Generic;
 using UnityEngine;
 
+/// <summary>
+/// A slide-out panel of the interface, open while its object is active; the last one opened closes first.
+/// </summary>
 public class Drawer : MonoBehaviour {
 	static readonly List<Drawer> open = new List<Drawer>();
 

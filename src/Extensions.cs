@@ -1,5 +1,3 @@
-// The game's extension helpers: tolerant reads of server/config dictionaries, array and list helpers,
-// rect geometry and a RawImage that shows one sprite of the inventory atlas.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -9,6 +7,10 @@ using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
 
+/// <summary>
+/// The game's extension helpers: tolerant reads of server/config dictionaries, array and list helpers,
+/// rect geometry and a RawImage that shows one sprite of the inventory atlas.
+/// </summary>
 public static class Extensions {
 
 	// The value under key, or the type's default when the key is missing.

@@ -1,8 +1,9 @@
-// The game scene's interface: what a person would see on screen (notifications, quips, the open dialog)
-// is held here; nothing draws.
 using System.Collections.Generic;
 using UnityEngine;
 
+/// <summary>
+/// The game scene's interface: what is on screen (notifications, quips, the open dialog) is held here.
+/// </summary>
 public class GameGui : ReplaceableSingleton<GameGui> {
 	public enum Sound { ButtonUp }
 

@@ -1,7 +1,9 @@
-// Colour helpers of the interface.
 using System.Globalization;
 using UnityEngine;
 
+/// <summary>
+/// Colour helpers of the interface.
+/// </summary>
 public static class GraphicsHelper {
 	// "RRGGBB" or "RRGGBBAA", with or without "#"; white for text that is no colour.
 	public static Color HexColor (string hex) {

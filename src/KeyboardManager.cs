@@ -1,7 +1,9 @@
-// Keys by action name ("Interact", ...): each action is bound to a key, read from the engine's Input.
 using System.Collections.Generic;
 using UnityEngine;
 
+/// <summary>
+/// Keys by action name ("Interact", ...): each action is bound to a key, read from the engine's Input.
+/// </summary>
 public class KeyboardManager : Singleton<KeyboardManager> {
 	public Dictionary<string, KeyCode> bindings = new Dictionary<string, KeyCode> {
 		{ "Interact", KeyCode.E }

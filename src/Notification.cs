@@ -1,7 +1,9 @@
-// A line of text shown at the top of the game screen. It is shown `count` times in a row, each showing
-// lasting ShowingTime, so a larger count keeps it up longer; GameGui holds the ones on screen.
 using UnityEngine;
 
+/// <summary>
+/// A line of text shown at the top of the game screen. It is shown `count` times in a row, each showing
+/// lasting ShowingTime, so a larger count keeps it up longer; GameGui holds the ones on screen.
+/// </summary>
 public class Notification {
 	// How many showings a notification of each kind gets.
 	public enum LifeTime { Short = 1, Long = 3 }

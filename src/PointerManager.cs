@@ -1,9 +1,11 @@
-// The pointer (mouse or touch) over the game: where it points in the zone, kept as GameGui's
-// pointerBlockPosition, and what a press there does: an admin's press spawns what /ent or /effect
-// stored, anyone else's uses the block's item (a door, a switch, a sign's dialog).
 using UnityEngine;
 using UnityEngine.EventSystems;
 
+/// <summary>
+/// The pointer (mouse or touch) over the game: where it points in the zone, kept as GameGui's
+/// pointerBlockPosition, and what a press there does: an admin's press spawns what /ent or /effect
+/// stored, anyone else's uses the block's item (a door, a switch, a sign's dialog).
+/// </summary>
 public class PointerManager : MonoBehaviour {
 	public bool pointerDown;
 

@@ -1,7 +1,9 @@
-// A short text bubble over an entity (direct words, speech or thought) or at a point in the world; it
-// stays long enough to be read. GameGui holds the ones on screen; an entity's new quip replaces its last.
 using UnityEngine;
 
+/// <summary>
+/// A short text bubble over an entity (direct words, speech or thought) or at a point in the world; it
+/// stays long enough to be read. GameGui holds the ones on screen; an entity's new quip replaces its last.
+/// </summary>
 public class Quip {
 	public int? entityId;
 	public Vector2 point;

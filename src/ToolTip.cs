@@ -1,8 +1,10 @@
-// A tooltip panel of the interface: configured with its content, placed by ToolTipManager at a screen
-// position (its centre) and shown; content items are the lines of icon and coloured text it lists.
 using System.Collections.Generic;
 using UnityEngine;
 
+/// <summary>
+/// A tooltip panel of the interface: configured with its content, placed by ToolTipManager at a screen
+/// position (its centre) and shown; content items are the lines of icon and coloured text it lists.
+/// </summary>
 public class ToolTip : MonoBehaviour {
 	public struct ContentItem {
 		public string spriteName;

@@ -1,7 +1,9 @@
-// A straight line piece between two points, and where two of them cross.
 using UnityEngine;
 
 namespace Daldenix {
+	/// <summary>
+	/// A straight line piece between two points, and where two of them cross.
+	/// </summary>
 	public class Segment {
 		public struct Intersection {
 			public bool exists;
