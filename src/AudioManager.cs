@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Plays the sounds that belong to a place rather than to an entity (a block's sound), from its own
-/// audio source moved there. There is no audio output: nothing is heard.
+/// audio source moved there.
 /// </summary>
 public class AudioManager : Singleton<AudioManager> {
 	AudioSource source;

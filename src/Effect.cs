@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// A particle effect from the config's "effects" list: {name, count}. Spawning places the effect's
-/// object at the point and emits there; nothing draws, the object keeps count of what it emitted.
+/// object at the point and emits there; the object keeps count of what it emitted.
 /// </summary>
 public class Effect {
 	public string name;

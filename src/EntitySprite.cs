@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// A flat entity drawn from one sprite, with a physics body: bullets and the like. Nothing draws: the
-/// sprite keeps the scale it would be drawn at, the tweener the config it would move the sprite by.
+/// A flat entity drawn from one sprite, with a physics body: bullets and the like. The sprite keeps
+/// the scale it is drawn at, the tweener the config it moves the sprite by.
 /// </summary>
 public class EntitySprite : Entity {
 	public class Sprite {

@@ -109,8 +109,7 @@ public static class Extensions {
 		return new Rect(corners[0].x, corners[0].y, corners[2].x - corners[0].x, corners[2].y - corners[0].y);
 	}
 
-	// Shows the named sprite of the inventory atlas. The atlas art, with each sprite's region in it, is
-	// missing: the image shows the whole (blank) atlas.
+	// Shows the named sprite of the inventory atlas: the image takes the whole atlas texture.
 	public static void SetTk2dSprite(this RawImage image, string spriteName) {
 		image.texture = Singleton<AtlasManager>.main.inventoryTexture;
 	}

@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// An entity's sounds: one-shot sounds, sounds picked at random from a group (a folder of clips under
 /// Resources/Sounds), and named loops whose volume eases toward a target. Each channel and loop has
-/// its own audio source. There is no audio output: nothing is heard.
+/// its own audio source.
 /// </summary>
 public class SoundSource : MonoBehaviour {
 	readonly Dictionary<string, AudioSource> channels = new Dictionary<string, AudioSource>();

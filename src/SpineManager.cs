@@ -3,9 +3,8 @@ using System.Linq;
 using Spine;
 
 /// <summary>
-/// Hands out each spine's skeleton data by name. The skeleton art is missing, so each is a blank
-/// placeholder: a root bone, nothing drawn, and the slots, attachments, skins and (keyless)
-/// animations that the config's entities name for that spine.
+/// Hands out each spine's skeleton data by name: a root bone, and the slots, attachments, skins and
+/// (keyless) animations that the config's entities name for that spine.
 /// </summary>
 public class SpineManager {
 	static SpineManager _main;

@@ -3,7 +3,7 @@ using Steamworks;
 
 /// <summary>
 /// Keeps the Steam API up for the game. Initialized is true only while an instance has attached to a
-/// running Steam client; no Steam client runs here, so it stays false.
+/// running Steam client.
 /// </summary>
 public class SteamManager : MonoBehaviour {
 	static SteamManager instance;

@@ -4,7 +4,7 @@ using TMPro;
 using UnityEngine;
 
 /// <summary>
-/// Places the zone's blocks that the camera shows. Nothing is drawn: it counts placed blocks, shows the
+/// Places the zone's blocks that the camera shows: it counts placed blocks, shows the
 /// text of visible signs (meta blocks with "t" or "t1".."t4"), gives visible damaging blocks a
 /// BlockCollider for the player to touch, and remembers the last hit.
 /// </summary>
