@@ -6,7 +6,7 @@ using System.Text.Json;
 
 namespace UnityEngine {
 	public static class PlayerPrefs {
-		static string file = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Game", "PlayerPrefs.json");
+		static string file = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "Game", "PlayerPrefs.json");
 		static Dictionary<string, object> values;
 		public static string path { get { return file; } set { file = value; values = null; } }
 
