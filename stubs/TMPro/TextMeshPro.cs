@@ -2,7 +2,7 @@
 using UnityEngine.UI;
 
 namespace TMPro {
-	public enum TextAlignmentOptions { TopLeft, Center }
+	public enum TextAlignmentOptions { Center }
 
 	public class TextMeshPro : MaskableGraphic {
 		public string text = "";

@@ -29,7 +29,6 @@ namespace UnityEngine {
 
 		public Component GetComponent(System.Type type) => gameObject.GetComponent(type);
 		public T GetComponent<T>() => gameObject.GetComponent<T>();
-		public T[] GetComponents<T>() => gameObject.GetComponents<T>();
 		public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
 		public void SendMessage(string methodName) => gameObject.SendMessage(methodName);
 	}

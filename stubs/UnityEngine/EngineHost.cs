@@ -10,7 +10,6 @@ namespace UnityEngine {
 	public static class EngineHost {
 		public static float Step = 1f / 30f;
 		public static Action<string> sceneBuilder;   // builds the named scene's objects (set by the start or a test)
-		public static string resourcesRoot;          // null: the nearest Resources folder at or above the working or binary folder
 		public static Exception lastError;           // the last exception a script threw (it is logged, as Unity does)
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();

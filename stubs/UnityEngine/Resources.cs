@@ -10,9 +10,9 @@ namespace UnityEngine {
 	public static class Resources {
 		internal static readonly Dictionary<string, GameObject> cache = new Dictionary<string, GameObject>();
 
+		// The nearest Resources folder at or above the working or binary folder.
 		static string Root {
 			get {
-				if (EngineHost.resourcesRoot != null) return EngineHost.resourcesRoot;
 				foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
 					for (var d = new DirectoryInfo(start); d != null; d = d.Parent) {
 						if (d.Name == "Resources") return d.FullName;
