@@ -21,7 +21,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes {
 
 		public static implicit operator ObscuredFloat(float value) { return new ObscuredFloat(value); }
 		public static implicit operator float(ObscuredFloat value) { return value.value; }
-		public override string ToString() { return value.ToString(); }
 	}
 
 	public struct ObscuredBool {
@@ -33,6 +32,5 @@ namespace CodeStage.AntiCheat.ObscuredTypes {
 
 		public static implicit operator ObscuredBool(bool value) { return new ObscuredBool(value); }
 		public static implicit operator bool(ObscuredBool value) { return value.value; }
-		public override string ToString() { return value.ToString(); }
 	}
 }

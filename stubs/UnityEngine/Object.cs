@@ -14,7 +14,6 @@ namespace UnityEngine {
 		static bool Alive(Object o) => (object)o != null && !o.destroyed;
 		public static bool operator ==(Object a, Object b) => (object)a == null || (object)b == null ? !Alive(a) && !Alive(b) : ReferenceEquals(a, b);
 		public static bool operator !=(Object a, Object b) => !(a == b);
-		public static implicit operator bool(Object o) => Alive(o);
 
 		public static void Destroy(Object obj) {
 			if ((object)obj != null) obj.DestroyNow();
