@@ -3,10 +3,9 @@ using System;
 using System.Collections.Generic;
 
 namespace Spine {
-	// Keyless: it poses nothing, fires no events and lasts Duration (0 unless set).
+	// Keyless: it poses nothing, fires no events and lasts no time.
 	public class Animation {
 		public string Name { get; private set; }
-		public float Duration;
 
 		public Animation(string name) {
 			Name = name;
@@ -18,7 +17,7 @@ namespace Spine {
 		public bool Loop;
 		public float Time, Delay;
 		public float LastTime = -1;
-		public float EndTime { get { return Animation.Duration; } }
+		public float EndTime { get { return 0; } }
 		internal TrackEntry next;
 	}
 

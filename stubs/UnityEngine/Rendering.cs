@@ -56,22 +56,14 @@ namespace UnityEngine {
 	public class Mesh : Object {
 		Vector3[] verts = new Vector3[0];
 		public int[] triangles = new int[0];
-		public Vector3[] normals = new Vector3[0];
 		public Bounds bounds;
 		public Vector3[] vertices { get { return verts; } set { verts = value ?? new Vector3[0]; RecalculateBounds(); } }
 		public void RecalculateBounds() {
 			bounds = verts.Length == 0 ? new Bounds() : new Bounds(verts[0], Vector3.zero);
 			foreach (Vector3 v in verts) bounds.Encapsulate(v);
 		}
-		// Each vertex normal is the normalized sum of the face normals of the triangles that share it.
-		public void RecalculateNormals() {
-			var n = new Vector3[verts.Length];
-			for (int i = 0; i + 2 < triangles.Length; i += 3) {
-				Vector3 a = verts[triangles[i]], face = Vector3.Cross(verts[triangles[i + 1]] - a, verts[triangles[i + 2]] - a);
-				for (int k = 0; k < 3; k++) n[triangles[i + k]] += face;
-			}
-			normals = n.Select(v => v.normalized).ToArray();
-		}
+		// Normals are not kept: nothing reads them.
+		public void RecalculateNormals() { }
 	}
 
 	public class Texture : Object {
