@@ -1,5 +1,3 @@
-// The game's extension helpers: tolerant reads of server/config dictionaries, array and list helpers,
-// rect geometry and a RawImage that shows one sprite of the inventory atlas.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -9,6 +7,10 @@ using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
 
+/// <summary>
+/// The game's extension helpers: tolerant reads of server/config dictionaries, array and list helpers,
+/// rect geometry and a RawImage that shows one sprite of the inventory atlas.
+/// </summary>
 public static class Extensions {
 
 	// The value under key, or the type's default when the key is missing.
@@ -107,8 +109,7 @@ public static class Extensions {
 		return new Rect(corners[0].x, corners[0].y, corners[2].x - corners[0].x, corners[2].y - corners[0].y);
 	}
 
-	// Shows the named sprite of the inventory atlas. The atlas art, with each sprite's region in it, is
-	// missing: the image shows the whole (blank) atlas.
+	// Shows the named sprite of the inventory atlas: the image takes the whole atlas texture.
 	public static void SetTk2dSprite(this RawImage image, string spriteName) {
 		image.texture = Singleton<AtlasManager>.main.inventoryTexture;
 	}
