@@ -5,7 +5,7 @@ using System.Collections.Generic;
 namespace UnityEngine.Purchasing {
 	public enum ProductType { Consumable }
 	public enum PurchaseProcessingResult { Complete, Pending }
-	// The stand-in store never fails to start.
+	// Named by the game's OnInitializeFailed, which the stand-in store never calls: it never fails to start.
 	public enum InitializationFailureReason { }
 	public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction }
 
@@ -19,7 +19,6 @@ namespace UnityEngine.Purchasing {
 
 	public interface IStoreListener {
 		void OnInitialized(IStoreController controller, IExtensionProvider extensions);
-		void OnInitializeFailed(InitializationFailureReason error);
 		PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
 		void OnPurchaseFailed(Product i, PurchaseFailureReason p);
 	}
