@@ -10,6 +10,9 @@ public static class Scenes {
 		GameObject camera = new GameObject("Main Camera");
 		camera.tag = "MainCamera";
 		camera.AddComponent<Camera>();
+		GameObject steam = new GameObject("Steam Manager");
+		steam.AddComponent<SteamManager>();
+		steam.AddComponent<SteamIAPManager>();
 		if (name != "game") {
 			return;
 		}

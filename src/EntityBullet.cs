@@ -59,7 +59,10 @@ public class EntityBullet : EntitySprite {
 			soundSource.Play(selectedSound, 1f);
 		}
 
-		StartCoroutine(DeathClock());
+		// The server's exit removes the bullets it tracks.
+		if (local) {
+			StartCoroutine(DeathClock());
+		}
 	}
 
 	public void Ricochet() {

@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -26,6 +27,27 @@ public class GameGui : ReplaceableSingleton<GameGui> {
 	public List<Notification> notifications = new List<Notification>();
 	public List<Quip> quips = new List<Quip>();
 	public ConfigurableDialog dialog;
+	public int unreadMissives;
+
+	protected override void Awake () {
+		base.Awake();
+		Messenger.AddListener<Dictionary<string, object>, Dictionary<string, object>>("questUpdated", OnQuestUpdated);
+		Messenger.AddListener<ArrayList>("missiveReceived", OnMissiveReceived);
+		Messenger.AddListener<int>("missiveCountChanged", OnMissiveCountChanged);
+	}
+
+	void OnQuestUpdated (Dictionary<string, object> quest, Dictionary<string, object> progress) {
+		Notification.Create("Quest: " + quest.GetString("title"));
+	}
+
+	// A personal message: [userId, subject, content, time, options].
+	void OnMissiveReceived (ArrayList missive) {
+		Notification.Create("Message: " + missive[1]);
+	}
+
+	void OnMissiveCountChanged (int count) {
+		unreadMissives = count;
+	}
 
 	// A dialog is open: the world does not take the pointer.
 	public bool IsModal () {

@@ -33,6 +33,8 @@ public class Item {
 	public Effect emitter;
 
 	Dictionary<Use, object> usabilities = new Dictionary<Use, object>();
+	Dictionary<string, object> craft;
+	Recipe _recipe;
 
 	public static Item Get(int code) {
 		return Config.main.items.Get(code);
@@ -68,7 +70,7 @@ public class Item {
 			miningSkillLevel = mine.GetInt("level");
 		}
 
-		Dictionary<string, object> craft = config.GetDictionary("craft");
+		craft = config.GetDictionary("craft");
 		craftable = craft != null;
 		if (craftable) {
 			craftingSkill = craft.GetString("skill");
@@ -109,6 +111,20 @@ public class Item {
 	/// </summary>
 	public object Usability(Use use) {
 		return usabilities.Get(use);
+	}
+
+	/// <summary>
+	/// Made on first use, once every item of the config is known. An item that is not craftable has
+	/// one with no ingredients, which never crafts.
+	/// </summary>
+	public Recipe recipe {
+		get {
+			if (_recipe == null) {
+				Dictionary<string, object> c = craft ?? new Dictionary<string, object>();
+				_recipe = new Recipe(this, c.GetList("ingredients") ?? new List<object>(), c.GetList("helpers"));
+			}
+			return _recipe;
+		}
 	}
 
 	public string InventorySpriteName() {

@@ -8,7 +8,7 @@ public class ResolutionConsoleCommand : ConsoleCommand
         if (arguments[0] == "cameraEnabled") {
             Camera.main.enabled = !Camera.main.enabled;
         } else if (arguments[0] == "cameraActive") {
-            Camera.main.gameObject.SetActive(Camera.main.gameObject.activeSelf);
+            Camera.main.gameObject.SetActive(!Camera.main.gameObject.activeSelf);
         } else if (arguments[0] == "?") {
             // The "?" argument only reports the current size and changes nothing.
             Notification.Create("Screen resolution is " + Screen.width + "x" + Screen.height);

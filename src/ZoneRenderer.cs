@@ -5,7 +5,7 @@ using UnityEngine;
 
 /// <summary>
 /// Places the zone's blocks that the camera shows: it counts placed blocks, shows the
-/// text of visible signs (meta blocks with "t" or "t1".."t4"), gives visible damaging blocks a
+/// text of visible signs (meta blocks with the text "t" or "t1".."t4"), gives visible damaging blocks a
 /// BlockCollider for the player to touch, and remembers the last hit.
 /// </summary>
 public class ZoneRenderer : ReplaceableSingleton<ZoneRenderer> {
@@ -13,10 +13,20 @@ public class ZoneRenderer : ReplaceableSingleton<ZoneRenderer> {
 	public int placedBlocks;
 	public Vector2 hitPosition;
 	public Item.Mineability hitMineability;
+	public bool lightingVisible = true;
 
 	private Dictionary<FixedPosition, ZoneSceneText> sceneTexts = new Dictionary<FixedPosition, ZoneSceneText>();
 	private Dictionary<FixedPosition, BlockCollider> colliders = new Dictionary<FixedPosition, BlockCollider>();
 	private Rect shownRect;
+
+	protected override void Awake() {
+		base.Awake();
+		Messenger.AddListener<bool>("lightingVisibilityChanged", OnLightingVisibilityChanged);
+	}
+
+	void OnLightingVisibilityChanged(bool visible) {
+		lightingVisible = visible;
+	}
 
 	public void PlaceBlockIfVisible(ZoneBlock block) {
 		Zone zone = ReplaceableSingleton<Zone>.main;
@@ -25,7 +35,7 @@ public class ZoneRenderer : ReplaceableSingleton<ZoneRenderer> {
 		placedBlocks++;
 
 		MetaBlock metaBlock = zone.meta.GetBlock(p.x, p.y);
-		if (metaBlock != null && (metaBlock.metaData.ContainsKey("t") || metaBlock.metaData.ContainsKey("t1"))) {
+		if (metaBlock != null && (metaBlock.metaData.Get("t") is string || metaBlock.metaData.ContainsKey("t1"))) {
 			if (!sceneTexts.ContainsKey(p)) {
 				GameObject go = new GameObject("Scene Text", typeof(RectTransform), typeof(MeshRenderer));
 				go.transform.SetParent(transform);
@@ -92,6 +102,6 @@ public class ZoneRenderer : ReplaceableSingleton<ZoneRenderer> {
 
 	public string DebugInfo() {
 		return "Placed blocks " + placedBlocks + ", signs " + sceneTexts.Count + ", block colliders " + colliders.Count
-			+ ", grid " + (gridRenderer.visible ? "on" : "off") + ", last hit " + hitPosition + " " + hitMineability;
+			+ ", grid " + (gridRenderer.visible ? "on" : "off") + ", lighting " + (lightingVisible ? "on" : "off") + ", last hit " + hitPosition + " " + hitMineability;
 	}
 }

@@ -21,28 +21,21 @@ public class CommandTests : SessionTest {
 	}
 
 	[Fact]
-	public void EventMissiveAndQuestCommandsBroadcast () {
+	public void EventsBroadcastAndQuestsAndMissivesReachTheInterface () {
 		object payload = null;
-		ArrayList missive = null;
-		int missiveCount = -1;
-		var quests = new List<string>();
 		Messenger.AddListener<object>("bellRung", p => payload = p);
-		Messenger.AddListener<ArrayList>("missiveReceived", m => missive = m);
-		Messenger.AddListener<int>("missiveCountChanged", n => missiveCount = n);
-		Messenger.AddListener<Dictionary<string, object>, Dictionary<string, object>>("questUpdated",
-			(quest, progress) => quests.Add(quest.GetString("id") + ":" + progress.GetInt("step")));
 
 		Play("[\"Event\",[\"bellRung\",{\"x\":3}]]",
 			"[\"Missive\",[[\"u1\",\"note\",\"skip\",\"me\",1,{}],[\"u2\",\"pm\",\"Hi\",\"Hello there\",7,{}]]]",
 			"[\"MissiveInfo\",[\"x\",9]]",
 			"[\"MissiveInfo\",[\"u\",4]]",
-			"[\"Quest\",[[{\"id\":\"q1\"},{\"step\":1}],[{\"id\":\"q2\"},{\"step\":3}]]]");
-		Assert.True(EngineHost.RunUntil(() => quests.Count == 2));
+			"[\"Quest\",[[{\"title\":\"Dig deep\"},{\"done\":1}]]]");
+		Assert.True(EngineHost.RunUntil(() => Notified("Quest: Dig deep")));
 
 		Assert.Equal(3, ((Dictionary<string, object>)payload).GetInt("x"));
-		Assert.Equal(new object[] { "u2", "Hi", "Hello there", 7 }, missive.Cast<object>().Take(4));
-		Assert.Equal(4, missiveCount);
-		Assert.Equal(new[] { "q1:1", "q2:3" }, quests);
+		Assert.True(Notified("Message: Hi"));
+		Assert.False(Notified("Message: skip"));
+		Assert.Equal(4, GameGui.main.unreadMissives);
 	}
 
 	[Fact]

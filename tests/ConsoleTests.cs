@@ -42,17 +42,15 @@ public class ConsoleTests : SessionTest {
 	}
 
 	[Fact]
-	public void EventAndLightingBroadcast () {
+	public void EventBroadcastsAndLightingTurnsOffAndOn () {
 		string text = null;
-		bool? lighting = null;
 		Messenger.AddListener<string>("questHint", s => text = s);
-		Messenger.AddListener<bool>("lightingVisibilityChanged", on => lighting = on);
 		GameConsole.Run("/event questHint find the key");
 		GameConsole.Run("/lighting off");
 		Assert.Equal("find the key", text);
-		Assert.False(lighting);
+		Assert.Contains("lighting off", ZoneRenderer.main.DebugInfo());
 		GameConsole.Run("/lighting");
-		Assert.True(lighting);
+		Assert.True(ZoneRenderer.main.lightingVisible);
 	}
 
 	[Fact]
@@ -66,6 +64,9 @@ public class ConsoleTests : SessionTest {
 		Camera camera = Camera.main;
 		GameConsole.Run("/resolution cameraEnabled");
 		Assert.False(camera.enabled);
+		camera.enabled = true;
+		GameConsole.Run("/resolution cameraActive");
+		Assert.False(camera.gameObject.activeSelf);
 	}
 
 	[Fact]

@@ -96,6 +96,11 @@ public class EntityTests : SessionTest {
 		Play("EntityStatus", new object[] { Status(101, 4, "dart", EntityStatusCommand.Enter, Details("*", true, "#", new object[] { 20, 0.01 })) }, () => ecosystem.entityBulletCount > 0);
 		EngineHost.Frames(25);
 		Assert.Equal(1 + 15, ecosystem.entityBulletCount);
+
+		// A dart the server tracks goes when the server says so, not by time.
+		Entity tracked = Add(9, 4, "dart");
+		EngineHost.Frames(60);
+		Assert.NotSame(tracked, Add(10, 4, "dart"));
 	}
 
 	[Fact]

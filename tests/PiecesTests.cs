@@ -75,7 +75,7 @@ public class PiecesTests : GameTest {
 
 		Assert.Equal("Player  #0 at (0.0, 0.0), health 1, xp 0, level 0, crowns 0, points 0\nSkills: \nInventory: \n"
 			+ "Zone Sandbox (Ready) 40x40, chunks active 0, pending 0, explored 0\n"
-			+ "Placed blocks 0, signs 0, block colliders 0, grid off, last hit (0.0, 0.0) Allowed",
+			+ "Placed blocks 0, signs 0, block colliders 0, grid off, lighting on, last hit (0.0, 0.0) Allowed",
 			GameObject.Find("Debug Label").GetComponent<Text>().text);
 	}
 }

@@ -76,6 +76,7 @@ public class PurchaseTests : SessionTest {
 	[Fact]
 	public void SteamNotRunningSendsNothing () {
 		Enter();
+		Assert.NotEmpty(Object.FindObjectsOfType<SteamIAPManager>());
 		Assert.False(SteamManager.Initialized);
 
 		GameConsole.Run("/test steam");

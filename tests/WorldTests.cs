@@ -132,6 +132,8 @@ public class WorldTests : SessionTest {
 		Assert.True(inside.IsProtectedAgainstPlayer(Player.Action.Mine));
 		Meta(10, 10, "i", 520, "p", "other", "t", 1);
 		Assert.False(inside.IsProtectedAgainstPlayer(Player.Action.Mine));
+		// "t" here is a flag, not a sign's text.
+		Assert.Empty(Object.FindObjectsOfType<ZoneSceneText>());
 
 		Meta(10, 10, "i", 520, "p", "me");
 		Assert.False(inside.IsProtectedAgainstPlayer(Player.Action.Mine));
