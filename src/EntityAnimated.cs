@@ -172,11 +172,14 @@ public class EntityAnimated : Entity {
 					// When a follow-up animation is given the current one must play once,
 					// otherwise the queued animation would never start behind a looping track.
 					loop = false;
-					skeleton.state.AddAnimation(0, nextAnimation, loop, 0);
 				}
 				_currentAnimationName = animationName;
 				skeleton.loop = loop;
 				skeleton.animationName = animationName;
+				if(nextAnimation != null) {
+					// Queued after the new animation is set, since setting it clears the track.
+					skeleton.state.AddAnimation(0, nextAnimation, loop, 0);
+				}
 			}
 		}
 	}
@@ -362,14 +365,13 @@ public class EntityAnimated : Entity {
 		}
 		if(nameLabel == null) {
 			nameLabel = EntityNameLabelPool.main.Spawn();
+			// One distance coroutine for the label's life, not one more on every Change.
+			StartCoroutine(UpdateDistance());
 		}
 		// The leading spaces leave room for the icon drawn in front of the name.
 		nameLabel.name = nameIcon != null ? "   " + name : name;
 		nameLabel.iconName = nameIcon != null ? nameIcon.Replace("orders/", "order-") : null;
 		nameLabel.nameLabel.color = nameHighlighted ? GraphicsHelper.HexColor(GameGui.TitleColorHex) : Color.white;
-		// A new distance coroutine starts on every Change, and none of them ever stops, so each
-		// update adds another loop.
-		StartCoroutine(UpdateDistance());
 	}
 
 	private void StepNameLabel(Rect screenRect) {

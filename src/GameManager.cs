@@ -460,6 +460,7 @@ public class GameManager : Singleton<GameManager> {
     }
 
     if (!IsGame()) {
+      Messenger.Cleanup();
       Application.LoadLevel("game");
       Debug.Log("[GameManager] Loaded level 'game'");
     }

@@ -6,7 +6,7 @@ public class GrowConsoleCommand : ConsoleCommand {
 		// Rate must parse as an int.
 		int rate = System.Convert.ToInt32(arguments[0]);
 
-		Command.Send(Command.Identity.Admin, "admin", new object[] {rate});
+		Command.Send(Command.Identity.Admin, "grow", new object[] {rate});
 	}
 	
 }

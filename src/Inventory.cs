@@ -31,10 +31,11 @@ public class Inventory {
 
 	public void SetQuantity(int itemCode, int itemQuantity) {
 		Item item = Item.Get(itemCode);
-		// An unknown item reads as 0, so its first set counts as rising from 0.
+		// An item not held yet reads as 0, so its first set counts as rising from 0. A code the
+		// config does not know is skipped, as quantities are kept by item.
 		int oldQuantity = (int)Quantity(item);
 
-		if (oldQuantity != itemQuantity) {
+		if (item != null && oldQuantity != itemQuantity) {
 			quantities[item] = itemQuantity;
 
 			if (Zone.IsActive()) {

@@ -15,7 +15,7 @@ public class TabKeyWatcher : MonoBehaviour {
 	
 	public void Update ()
 	{
-		if (Input.GetKeyDown(KeyCode.Tab)) {
+		if (Input.GetKeyDown(KeyCode.Tab) && system.currentSelectedGameObject != null) {
 			Selectable current = system.currentSelectedGameObject.GetComponent<Selectable>();
 			bool shiftTab = Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.RightShift);
 			Selectable next = shiftTab ? current.FindSelectableOnUp() : current.FindSelectableOnDown();

@@ -74,7 +74,7 @@ public class WWWRequest : MonoBehaviour {
 				
 				// An error object is flattened to "key value. " per entry; an error string has
 				// newlines turned into spaces.
-				if (response.Get("error") is Hashtable){
+				if (response.Get("error") is Dictionary<string, object>){
 					_error = string.Empty;
 					foreach (KeyValuePair<string, object> pair in response.GetDictionary("error")){
 						_error += pair.Key + " " + pair.Value + ". ";

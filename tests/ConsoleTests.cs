@@ -18,7 +18,7 @@ public class ConsoleTests : SessionTest {
 		GameConsole.Run("/rain 0.25");
 		Received("[\"Rain\",[0.25]]");
 		GameConsole.Run("/grow 4");
-		Received("[\"Admin\",[\"admin\",[4]]]");
+		Received("[\"Admin\",[\"grow\",[4]]]");
 		GameConsole.Run("/kick bob spamming");
 		Received("[\"Kick\",[\"bob\",\"spamming\"]]");
 		GameConsole.Run("/spawn");

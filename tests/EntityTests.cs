@@ -48,6 +48,11 @@ public class EntityTests : SessionTest {
 		EngineHost.Frames(60);
 		Assert.True(Vector2.Distance(new Vector2(5, -3), crow.cTransform.position) < 0.01f);
 		Assert.Equal(2f, crow.cTransform.position.z);
+
+		// Landing plays once, then the follow-up the config names.
+		server.Send("[\"EntityPosition\",[[100,500,300,0,0,-1,null,null,2]]]");
+		Spine.AnimationState state = crow.GetComponentInChildren<EntitySkeleton>().state;
+		Assert.True(EngineHost.RunUntil(() => state.GetCurrent(0)?.Animation.Name == "idle", 60));
 	}
 
 	[Fact]
@@ -179,9 +184,12 @@ public class EntityTests : SessionTest {
 		Enter();
 		Entity ghost = Add(300, 3, "ghost");
 		Assert.Equal(0.6f, ghost.opacity);
+		int running = EngineHost.coroutines.Count(c => c.owner == ghost);
 
 		Play("EntityChange", new object[] { new object[] { 300, Details("o", 1, "dir", -1) } }, () => ghost.lookDirection == Entity.LookDirection.Left);
 		Assert.Equal(0.6f, ghost.opacity);
+		// A change starts no second name-label distance loop.
+		Assert.Equal(running, EngineHost.coroutines.Count(c => c.owner == ghost));
 	}
 
 	[Fact]

@@ -204,6 +204,11 @@ public class InterfaceTests : SessionTest {
 			return field;
 		}
 		InputField name = Field(300), password = Field(200);
+		// Tab with nothing selected does nothing.
+		Input.SetKey(KeyCode.Tab, true);
+		EngineHost.Frame();
+		Assert.Null(EngineHost.lastError);
+		Input.SetKey(KeyCode.Tab, false);
 		EventSystem.current.SetSelectedGameObject(name.gameObject);
 		EngineHost.Frame();
 

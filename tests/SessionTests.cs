@@ -58,12 +58,31 @@ public class SessionTests : SessionTest {
 	}
 
 	[Fact]
-	public void EmptyPasswordEndsInAuthenticationError () {
+	public void EmptyPasswordAndAnErrorObjectFromTheGatewayEndInAuthenticationError () {
 		game.LoginAsUser("tester", "");
 
 		Assert.Equal("Please enter your password.", Await("authenticationError", GameManager.GameState.Inactive));
 		Assert.False(GameManager.IsGame());
 		Assert.Equal(0, Authentications());
+
+		// A gateway that answers an error object: each entry is told as "key value. ".
+		int port = FreePort();
+		var other = new System.Net.HttpListener();
+		other.Prefixes.Add("http://127.0.0.1:" + port + "/");
+		other.Start();
+		new System.Threading.Thread(() => {
+			var context = other.GetContext();
+			context.Response.OutputStream.Write(System.Text.Encoding.UTF8.GetBytes("{\"error\":{\"name\":\"is taken\"}}"));
+			context.Response.Close();
+		}) { IsBackground = true }.Start();
+		PlayerPrefs.SetString("gateway", "127.0.0.1:" + port);
+		string error = null;
+		Messenger.AddListener<string>("authenticationError", m => error = m);
+		game.RegisterAsUser("bob");
+		// A fresh listener: waits longer than Await does.
+		Assert.True(EngineHost.RunUntil(() => error != null, 3000));
+		Assert.Equal("name is taken. ", error);
+		other.Close();
 	}
 
 	[Fact]
@@ -136,12 +155,19 @@ public class SessionTests : SessionTest {
 	}
 
 	[Fact]
-	public void DroppedConnectionAborts () {
+	public void DroppedConnectionAbortsAndAReconnectFromTheMainMenuEntersOnce () {
 		Enter();
 
 		server.Drop();
 
 		Assert.Equal("Lost connection.", Await("disconnectedWithMessage", GameManager.GameState.Aborted));
+
+		Messenger.Broadcast("loadMainMenu");
+		Messenger.Broadcast("reconnect");
+		Assert.True(EngineHost.RunUntil(() => game.state == GameManager.GameState.Active, 600));
+		Func<int> details = () => server.Received().Count(m => m.StartsWith("[\"SystemDetails\""));
+		EngineHost.RunUntil(() => details() > 2, 30);
+		Assert.Equal(2, details());
 	}
 
 	[Fact]

@@ -39,16 +39,21 @@ public abstract class SessionTest : GameTest {
 	protected SessionTest () {
 		EngineHost.sceneBuilder = Scenes.Build;
 		server.Start();
-		// A free port, so the tests also pass while the servers of the start are running.
-		var free = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-		free.Start();
-		int port = ((System.Net.IPEndPoint)free.LocalEndpoint).Port;
-		free.Stop();
+		int port = FreePort();
 		gateway = new Gateway("localhost:" + server.port, port);
 		gateway.Start();
 		PlayerPrefs.SetString("gateway", "127.0.0.1:" + port);
 		Application.LoadLevel("main-menu");
 		game = new GameObject("Game Manager").AddComponent<GameManager>();
+	}
+
+	/// <summary>A free port, so the tests also pass while the servers of the start are running.</summary>
+	protected static int FreePort () {
+		var free = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		free.Start();
+		int port = ((System.Net.IPEndPoint)free.LocalEndpoint).Port;
+		free.Stop();
+		return port;
 	}
 
 	public override void Dispose () {
