@@ -107,10 +107,13 @@ public class EntityAvatar : EntityHuman
 			documentId = changedDetails.GetString("id");
 		}
 
-		// Both values reset on every change that omits them, so visibility falls back to 0 and
-		// affiliation to GetString's default.
-		visibility = changedDetails.GetInt("v", 0);
-		_affiliation = changedDetails.GetString("gn");
+		// A change that omits them keeps the current visibility and affiliation.
+		if (changedDetails.ContainsKey("v")) {
+			visibility = changedDetails.GetInt("v", 0);
+		}
+		if (changedDetails.ContainsKey("gn")) {
+			_affiliation = changedDetails.GetString("gn");
+		}
 
 		// Send updates to the player from the server
 		if (isPlayer) {

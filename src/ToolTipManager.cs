@@ -39,6 +39,10 @@ public class ToolTipManager : ReplaceableSingleton<ToolTipManager> {
 		tip.cTransform.position = new Vector2(-1000, -1000);
 		tip.gameObject.SetActive(true);
 		yield return null;
+		// A Hide or another Show in the meantime leaves this tooltip hidden.
+		if (tip != activeToolTip) {
+			yield break;
+		}
 
 		// Size is read only after the yield; before it, sizeDelta may still hold the prefab's
 		// unlaid-out size.
@@ -60,7 +64,8 @@ public class ToolTipManager : ReplaceableSingleton<ToolTipManager> {
 				activeToolTip = null;
 			}
 
-			toolTipOwners[type] = null;
+			// Only one tooltip shows at a time, so once it is hidden no element owns any type.
+			toolTipOwners.Clear();
 		}
 	}
 
