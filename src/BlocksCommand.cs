@@ -20,7 +20,7 @@ public class BlocksCommand : Command
 
     private void ProcessChunk(object[] chunk)
     {
-        Zone zone = ReplaceableSingleton<Zone>.main;
+        Zone zone = Zone.main;
         int x = Convert.ToInt32(chunk[0]);
         int y = Convert.ToInt32(chunk[1]);
 
@@ -62,7 +62,7 @@ public class BlocksCommand : Command
                 air: (a2 >> 20) == 0
             );
 
-            ReplaceableSingleton<ZoneRenderer>.main.PlaceBlockIfVisible(zoneBlock);
+            ZoneRenderer.main.PlaceBlockIfVisible(zoneBlock);
 
             i++;
 

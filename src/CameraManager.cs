@@ -18,7 +18,7 @@ public class CameraManager : ReplaceableSingleton<CameraManager> {
 	}
 
 	void LateUpdate() {
-		Player player = ReplaceableSingleton<Player>.main;
+		Player player = Player.main;
 		if (Camera.main == null || player == null) return;
 		Vector2 p = player.position;
 		Camera.main.transform.position = new Vector3(p.x, p.y, Camera.main.transform.position.z);

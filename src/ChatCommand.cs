@@ -34,13 +34,13 @@ public class ChatCommand : Command
             else
             {
                 // The local player is looked up on Player, not in Ecosystem.
-                if (entityId == ReplaceableSingleton<Player>.main.entityId)
+                if (entityId == Player.main.entityId)
                 {
-                    name = ReplaceableSingleton<Player>.main.name;
+                    name = Player.main.name;
                 }
                 else
                 {
-                    Entity entity = ReplaceableSingleton<Ecosystem>.main.GetEntity(entityId);
+                    Entity entity = Ecosystem.main.GetEntity(entityId);
                     if (entity != null)
                     {
                         name = entity.name;

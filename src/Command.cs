@@ -61,6 +61,6 @@ public class Command
     /// </summary>
     public static void Send(Identity identity, params object[] args)
     {
-        Singleton<ServerManager>.main.Send(identity, args);
+        ServerManager.main.Send(identity, args);
     }
 }

@@ -39,7 +39,7 @@ public class CommandManager
     // Runs some of the queued commands depending on implementation (Frequent count, or time)
     public void RunCommands()
     {
-        GameManager.GameState state = Singleton<GameManager>.main.state;
+        GameManager.GameState state = GameManager.main.state;
         // Reservations last a single pass, so a bucket blocked last frame gets a fresh try.
         buckets.Clear(); // Remove all bucket reservations.
 
@@ -61,7 +61,7 @@ public class CommandManager
             {
                 Command.Bucket bucket = cmd.GetBucket();
 
-                if (Singleton<ServerManager>.main.debugConnection && !Zone.IsActive())
+                if (ServerManager.main.debugConnection && !Zone.IsActive())
                 {
                     UnityEngine.Debug.Log("[CommandManager] Trying cmd " + cmd + " (can run? " + cmd.CanRun(state) + ", bucket? " + buckets.ContainsKey(bucket) + ")");
                 }
@@ -133,7 +133,7 @@ public class CommandManager
     // Log command queue contents
     public void Log()
     {
-        GameManager.GameState state = Singleton<GameManager>.main.state;
+        GameManager.GameState state = GameManager.main.state;
 
         UnityEngine.Debug.Log("[CommandManager] Last run: " + this.debugSummaryString);
         UnityEngine.Debug.Log("[CommandManager] Queued commands:");

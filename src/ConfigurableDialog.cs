@@ -43,7 +43,7 @@ public class ConfigurableDialog : MonoBehaviour {
 		if (definition == null) return null;
 		return Create(definition, delegate(Dictionary<string, object> values) {
 			new Items.All(item).SendCommand(block, values);
-			ReplaceableSingleton<GameGui>.main.HideDialog();
+			GameGui.main.HideDialog();
 		}, null);
 	}
 
@@ -58,7 +58,7 @@ public class ConfigurableDialog : MonoBehaviour {
 	public void Show () {
 		LoadValues(data);
 		gameObject.SetActive(true);
-		GameGui gui = ReplaceableSingleton<GameGui>.main;
+		GameGui gui = GameGui.main;
 		if (gui != null) gui.ShowDialog(this);
 		Debug.Log("[Dialog] " + data.GetString("title") + " " + string.Join(" ", Sections().Select(s => s.GetString("title") + " " + s.GetString("text")).Select(s => s.Trim())));
 	}
@@ -79,7 +79,7 @@ public class ConfigurableDialog : MonoBehaviour {
 	}
 
 	public void Hide () {
-		GameGui gui = ReplaceableSingleton<GameGui>.main;
+		GameGui gui = GameGui.main;
 		if (gui != null && gui.dialog == this) gui.dialog = null;
 		if (created) Destroy(gameObject);
 		else gameObject.SetActive(false);
@@ -93,7 +93,7 @@ public class ConfigurableDialog : MonoBehaviour {
 	protected virtual void OnDestroy () {
 		Messenger.RemoveListener<object>("zoneEntered", OnZoneEntered);
 		Messenger.RemoveListener<string, Dictionary<string, object>>("replaceDialog", OnReplaceDialog);
-		GameGui gui = ReplaceableSingleton<GameGui>.main;
+		GameGui gui = GameGui.main;
 		if (gui != null && gui.dialog == this) gui.dialog = null;
 	}
 

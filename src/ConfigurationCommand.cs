@@ -13,7 +13,7 @@ public class ConfigurationCommand : Command
 
     public override void Run()
     {
-        Singleton<GameManager>.main.Configure((Dictionary<string, object>)data[0]);
+        GameManager.main.Configure((Dictionary<string, object>)data[0]);
         Messenger.Broadcast<bool>("configCompleted", initial);
         initial = false;
     }

@@ -12,7 +12,7 @@ public class DebugChunksOverlay : MonoBehaviour {
 
 	void OnGUI ()
 	{
-		Zone zone = ReplaceableSingleton<Zone>.main;
+		Zone zone = Zone.main;
 		foreach (ZoneChunk chunk in zone.ActiveChunks()) {
 			GUI.DrawTexture(ScreenRect(new Rect(chunk.origin.x, chunk.origin.y, 1, 1)), activeTexture);
 		}
@@ -31,7 +31,7 @@ public class DebugChunksOverlay : MonoBehaviour {
 	{
 		// Example: unit width 16, origin x 32 gives 32*5/16+50 = 60.
 		int width = 5;
-		int unitWidth = ReplaceableSingleton<Zone>.main.chunkDimensions.width;
+		int unitWidth = Zone.main.chunkDimensions.width;
 		return new Rect(rect.x * width / unitWidth + 50, rect.y * width / unitWidth + 200, rect.width * (width-1), rect.height * (width-1));
 	}
 }

@@ -19,6 +19,6 @@ public class DebugLabel : MonoBehaviour {
 	
 	void Update ()
 	{
-		label.text = ReplaceableSingleton<Player>.main.DebugInfo() + "\n" + ReplaceableSingleton<Zone>.main.DebugInfo() + "\n" + ReplaceableSingleton<ZoneRenderer>.main.DebugInfo();
+		label.text = Player.main.DebugInfo() + "\n" + Zone.main.DebugInfo() + "\n" + ZoneRenderer.main.DebugInfo();
 	}
 }

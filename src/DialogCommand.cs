@@ -30,7 +30,7 @@ public class DialogCommand : Command
                     // Both callbacks reply with the same dialogId. Action sends the values and
                     // hides the dialog, while cancel sends the string "cancel".
                     Command.Send(Identity.Dialog, dialogId, values);
-                    ReplaceableSingleton<GameGui>.main.HideDialog();
+                    GameGui.main.HideDialog();
                 },
 
                 // onCancel

@@ -16,7 +16,7 @@ public class EffectCommand : Command
 
         // The camera rect is grown by 10 on every side, so effects that start just off screen
         // still play.
-        Rect field = ReplaceableSingleton<Zone>.main.cameraRect.Outset(10f, 10f, 10f, 10f, false);
+        Rect field = Zone.main.cameraRect.Outset(10f, 10f, 10f, 10f, false);
 
         // Only show if the start point is within the field
         if (field.Contains(new Vector2(x, y)))

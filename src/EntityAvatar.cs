@@ -323,7 +323,7 @@ public class EntityAvatar : EntityHuman
 
 				// Get an avatar killer
 				} else {
-					Entity entityKilledBy = ReplaceableSingleton<Ecosystem>.main.GetEntity(idKilledBy);
+					Entity entityKilledBy = Ecosystem.main.GetEntity(idKilledBy);
 					// Kills by non-avatar entities fall through to the plain "died" message.
 					if (entityKilledBy is EntityAvatar) {
 						name = entityKilledBy.name + " killed " + this.name + ".";

@@ -104,7 +104,7 @@ public class EntityBullet : EntitySprite {
 	override protected void Clear ()
 	{
 		// Returned to the pool instead of destroyed; OnDespawned resets state for reuse.
-		Singleton<EntityBulletPool>.main.Despawn(this);
+		EntityBulletPool.main.Despawn(this);
 	}
 
 	void OnDespawned() {

@@ -15,19 +15,19 @@ public class EntityChangeCommand : Command
             Dictionary<string, object> attributes = (Dictionary<string, object>)entry[1];
             Entity entity = null;
 
-            if (entityId == ReplaceableSingleton<Player>.main.entityId)
+            if (entityId == Player.main.entityId)
             {
-                entity = ReplaceableSingleton<Player>.main.avatar;
+                entity = Player.main.avatar;
 
                 // Set the new default direction if the change contains a direction attribute
                 if (attributes.ContainsKey("dir"))
                 {
-                    ReplaceableSingleton<Player>.main.directingState = 1;
+                    Player.main.directingState = 1;
                 }
             }
             else
             {
-                entity = ReplaceableSingleton<Ecosystem>.main.GetEntity(entityId);
+                entity = Ecosystem.main.GetEntity(entityId);
             }
 
             // Unknown ids are skipped. Unlike position updates, this does not request the entity's

@@ -17,9 +17,9 @@ public class EntityPositionCommand : Command
 
 
             // Note: We still want to receive positions regarding ourself due to clock sync. Position itself will be ignored later on.
-            if (entityId != ReplaceableSingleton<Player>.main.entityId)
+            if (entityId != Player.main.entityId)
             {
-                Entity entity = ReplaceableSingleton<Ecosystem>.main.GetEntity(entityId);
+                Entity entity = Ecosystem.main.GetEntity(entityId);
 
                 if (entity != null)
                 {
@@ -81,7 +81,7 @@ public class EntityPositionCommand : Command
                 {
                     // For an unknown entity the position is dropped and its status is requested
                     // from the server instead.
-                    ReplaceableSingleton<Ecosystem>.main.RequestEntityStatus(entityId);
+                    Ecosystem.main.RequestEntityStatus(entityId);
                 }
             }
         }

@@ -28,7 +28,7 @@ public class EntityStatusCommand : Command
                 additional = new Dictionary<string, object>();
             }
 
-            if (entityId != ReplaceableSingleton<Player>.main.entityId)
+            if (entityId != Player.main.entityId)
             {
                 // For other entities an entry is [entityId, configId, name, status, additional].
                 int configId = Convert.ToInt32(entry[1]);
@@ -37,17 +37,17 @@ public class EntityStatusCommand : Command
                 switch (Convert.ToInt32(entry[3]))
                 {
                     case Exit:
-                        ReplaceableSingleton<Ecosystem>.main.RemoveEntity(entityId, additional);
+                        Ecosystem.main.RemoveEntity(entityId, additional);
                         break;
 
                     case Enter:
-                        ReplaceableSingleton<Ecosystem>.main.AddEntity(entityId, name, configId, additional, true);
+                        Ecosystem.main.AddEntity(entityId, name, configId, additional, true);
                         break;
 
                     case Death:
                     {
                         // Death and Revive for an id not in Ecosystem are ignored.
-                        Entity entity = ReplaceableSingleton<Ecosystem>.main.GetEntity(entityId);
+                        Entity entity = Ecosystem.main.GetEntity(entityId);
 
                         if (entity != null)
                         {
@@ -58,7 +58,7 @@ public class EntityStatusCommand : Command
 
                     case Revive:
                     {
-                        Entity entity = ReplaceableSingleton<Ecosystem>.main.GetEntity(entityId);
+                        Entity entity = Ecosystem.main.GetEntity(entityId);
 
                         if (entity != null)
                         {
@@ -74,7 +74,7 @@ public class EntityStatusCommand : Command
             {
                 // For the local player the status is never read. Only the additional attributes
                 // are applied to the avatar.
-                ReplaceableSingleton<Player>.main.avatar.Change(additional);
+                Player.main.avatar.Change(additional);
             }
         }
     }

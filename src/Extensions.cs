@@ -111,6 +111,6 @@ public static class Extensions {
 
 	// Shows the named sprite of the inventory atlas: the image takes the whole atlas texture.
 	public static void SetTk2dSprite(this RawImage image, string spriteName) {
-		image.texture = Singleton<AtlasManager>.main.inventoryTexture;
+		image.texture = AtlasManager.main.inventoryTexture;
 	}
 }

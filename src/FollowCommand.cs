@@ -9,7 +9,7 @@ public class FollowCommand : Command
 	{
 		// Once social info is processed, lists with more than one entry are skipped. Single
 		// updates still apply.
-		if (ReplaceableSingleton<Player>.main.socialInfoProcessed && data.Length > 1)
+		if (Player.main.socialInfoProcessed && data.Length > 1)
 		{
 			return; // post-login refresh not required, was handled in the init chunk
 		}
@@ -28,11 +28,11 @@ public class FollowCommand : Command
 			{
 				if (value)
 				{
-					ReplaceableSingleton<Player>.main.AddFollowee(partnerId, username);
+					Player.main.AddFollowee(partnerId, username);
 				}
 				else
 				{
-					ReplaceableSingleton<Player>.main.RemoveFollowee(partnerId);
+					Player.main.RemoveFollowee(partnerId);
 				}
 			}
 
@@ -40,11 +40,11 @@ public class FollowCommand : Command
 			{
 				if (value)
 				{
-					ReplaceableSingleton<Player>.main.AddFollower(partnerId, username);
+					Player.main.AddFollower(partnerId, username);
 				}
 				else
 				{
-					ReplaceableSingleton<Player>.main.RemoveFollower(partnerId);
+					Player.main.RemoveFollower(partnerId);
 				}
 			}
 		}

@@ -52,7 +52,7 @@ public class GameManager : Singleton<GameManager> {
   }
 
   public static bool IsMobile() {
-    if (Application.isEditor && Singleton<GameManager>.main.testMobile) return true;
+    if (Application.isEditor && GameManager.main.testMobile) return true;
     return Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer;
   }
 
@@ -408,7 +408,7 @@ public class GameManager : Singleton<GameManager> {
 
     if (Application.loadedLevelName != "game") {
       // The frame yielded after the snapshot lets it take effect before the scene changes.
-      Singleton<SnapshotManager>.main.Snapshot(SnapshotManager.Type.Zone, "Preparing scene...");
+      SnapshotManager.main.Snapshot(SnapshotManager.Type.Zone, "Preparing scene...");
       yield return null;
 
       Messenger.Cleanup();
@@ -454,7 +454,7 @@ public class GameManager : Singleton<GameManager> {
     }
 
     Debug.Log("[GameManager] Reconnecting...");
-    Singleton<ServerManager>.main.Disconnect();
+    ServerManager.main.Disconnect();
     if (Zone.main != null) {
       Zone.main.Clear();
     }
@@ -465,11 +465,11 @@ public class GameManager : Singleton<GameManager> {
       Debug.Log("[GameManager] Loaded level 'game'");
     }
 
-    Singleton<GameManager>.main.LoginAsCurrentUser();
+    GameManager.main.LoginAsCurrentUser();
   }
 
   public void OnShouldReconnect() {
-    Singleton<SnapshotManager>.main.Snapshot(SnapshotManager.Type.Zone, null);
+    SnapshotManager.main.Snapshot(SnapshotManager.Type.Zone, null);
     Reconnect();
   }
 
@@ -484,7 +484,7 @@ public class GameManager : Singleton<GameManager> {
   public void PrepareForZoneChange() {
     // Repeated calls while already transitioning do not take another snapshot.
     if (_state != GameState.Transitioning) {
-      Singleton<SnapshotManager>.main.Snapshot(SnapshotManager.Type.Zone, null);
+      SnapshotManager.main.Snapshot(SnapshotManager.Type.Zone, null);
       Messenger.Broadcast<string>("loadingMessageChanged", "Requesting world...");
       State(GameState.Transitioning);
     }

@@ -8,13 +8,13 @@ using System.Collections;
 public class GatewayRequest : WWWRequest {
 
   public override string BaseURL() {
-    return Singleton<GameManager>.main.GatewayHost();
+    return GameManager.main.GatewayHost();
   }
 
   public override Hashtable DefaultOptions() {
     return new Hashtable {
       {"unity", "true"},
-      {"platform", Singleton<GameManager>.main.PlatformName()},
+      {"platform", GameManager.main.PlatformName()},
       {"version", GameManager.Version}
     };
   }

@@ -9,6 +9,6 @@ public class HealthCommand : Command
     public override void Run()
     {
         // data[0] may be any numeric type, and Convert.ToSingle turns it into a float.
-        ReplaceableSingleton<Player>.main.health = Convert.ToSingle(data[0]);
+        Player.main.health = Convert.ToSingle(data[0]);
     }
 }

@@ -24,7 +24,7 @@ public class InventoryCommand : Command
             string itemType      = hasLocation ? (string)entryData[1]        : null;
             int itemIndex        = hasLocation ? Convert.ToInt32(entryData[2]) : 0;
 
-            ReplaceableSingleton<Player>.main.inventory.SetQuantity(itemId, itemQuantity);
+            Player.main.inventory.SetQuantity(itemId, itemQuantity);
 
             if (hasLocation)
             {
@@ -32,11 +32,11 @@ public class InventoryCommand : Command
                 // set directly.
                 if (Zone.IsActive())
                 {
-                    ReplaceableSingleton<Player>.main.inventory.MoveLocation(itemId, itemType, itemIndex);
+                    Player.main.inventory.MoveLocation(itemId, itemType, itemIndex);
                 }
                 else
                 {
-                    ReplaceableSingleton<Player>.main.inventory.SetLocation(itemId, itemType, itemIndex);
+                    Player.main.inventory.SetLocation(itemId, itemType, itemIndex);
                 }
             }
         }

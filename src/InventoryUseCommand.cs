@@ -15,9 +15,9 @@ public class InventoryUseCommand : Command
         {
             int entityId = Convert.ToInt32(entry[0]);
 
-            if (entityId != ReplaceableSingleton<Player>.main.entityId)
+            if (entityId != Player.main.entityId)
             {
-                Entity entity = ReplaceableSingleton<Ecosystem>.main.GetEntity(entityId);
+                Entity entity = Ecosystem.main.GetEntity(entityId);
 
                 if (entity is EntityAvatar)
                 {

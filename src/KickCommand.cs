@@ -13,12 +13,12 @@ public class KickCommand : Command
 
         if (shouldReconnect)
         {
-            Singleton<GameManager>.main.Reconnect();
+            GameManager.main.Reconnect();
         }
         else
         {
             // Finished, really bad news, and server wants to stop client
-            Singleton<GameManager>.main.AbortGame((string)data[0]);
+            GameManager.main.AbortGame((string)data[0]);
         }
     }
 

@@ -9,6 +9,6 @@ public class LevelCommand : Command
     {
         // data[0] is the new level itself, passed straight to LevelUp.
         int newLevel = Convert.ToInt32(data[0]);
-        ReplaceableSingleton<Player>.main.LevelUp(newLevel);
+        Player.main.LevelUp(newLevel);
     }
 }

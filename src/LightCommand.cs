@@ -16,7 +16,7 @@ public class LightCommand : Command
 
             for (int i = 0; i < values.Length; i++)
             {
-                ReplaceableSingleton<Zone>.main.SetSunlight(columnIndex + i, Convert.ToInt32(values[i]));
+                Zone.main.SetSunlight(columnIndex + i, Convert.ToInt32(values[i]));
             }
         }
     }

@@ -16,7 +16,7 @@ public class MetaBlockCommand : Command
             int y = Convert.ToInt32(entry[1]);
             Dictionary<string, object> meta = (Dictionary<string, object>)entry[2];
 
-            ReplaceableSingleton<Zone>.main.meta.SetBlock(x, y, meta);
+            Zone.main.meta.SetBlock(x, y, meta);
         }
     }
 }

@@ -12,16 +12,16 @@ public class MouseManager : MonoBehaviour
             return;
         }
 
-        if (Zone.IsActive() && !ReplaceableSingleton<GameGui>.main.IsModal()) {
+        if (Zone.IsActive() && !GameGui.main.IsModal()) {
             pointerManager.OnPointerMove(Input.mousePosition); // Hover
 
             // Down, held and up are exclusive within a frame, with down taking precedence; the
             // Interact key acts like the left button.
-            if (Input.GetMouseButtonDown(0) || Singleton<KeyboardManager>.main.IsKeyDown("Interact")) {
+            if (Input.GetMouseButtonDown(0) || KeyboardManager.main.IsKeyDown("Interact")) {
                 pointerManager.OnPointerDown(Input.mousePosition);
-            } else if (Input.GetMouseButton(0) || Singleton<KeyboardManager>.main.IsKeyHeld("Interact")) {
+            } else if (Input.GetMouseButton(0) || KeyboardManager.main.IsKeyHeld("Interact")) {
                 pointerManager.OnPointerHeld(Input.mousePosition);
-            } else if (Input.GetMouseButtonUp(0) || Singleton<KeyboardManager>.main.IsKeyUp("Interact")) {
+            } else if (Input.GetMouseButtonUp(0) || KeyboardManager.main.IsKeyUp("Interact")) {
                 pointerManager.OnPointerUp();
             }
 

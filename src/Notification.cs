@@ -17,7 +17,7 @@ public class Notification {
 	public static Notification Create (object text, int count = 1) {
 		var notification = new Notification { text = text == null ? "" : text.ToString(), count = Mathf.Max(1, count) };
 		Debug.Log("[Notification] " + notification.text + (notification.count > 1 ? " (x" + notification.count + ")" : ""));
-		GameGui gui = ReplaceableSingleton<GameGui>.main;
+		GameGui gui = GameGui.main;
 		if (gui != null) gui.notifications.Add(notification);
 		return notification;
 	}

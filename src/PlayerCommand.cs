@@ -12,8 +12,8 @@ public class PlayerCommand : ZoneCommand
 
     public override void Run()
     {
-        ReplaceableSingleton<Player>.main.Setup(Convert.ToInt32(data[0]), (string)data[1], (string)data[2], (bool)data[3],
+        Player.main.Setup(Convert.ToInt32(data[0]), (string)data[1], (string)data[2], (bool)data[3],
                 new Vector2(Convert.ToSingle(data[4]), Convert.ToSingle(data[5])));
-        ReplaceableSingleton<Zone>.main.Activate();
+        Zone.main.Activate();
     }
 }

@@ -9,7 +9,7 @@ public class PlayerOnlineCommand : Command
     {
         // The received map replaces the previous one rather than merging, and only then are
         // listeners told.
-        ReplaceableSingleton<Player>.main.onlinePlayers = (Dictionary<string, object>)data[0];
+        Player.main.onlinePlayers = (Dictionary<string, object>)data[0];
         Messenger.Broadcast("onlinePlayersChanged");
     }
 }

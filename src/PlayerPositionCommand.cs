@@ -13,6 +13,6 @@ public class PlayerPositionCommand : Command
         float x = Convert.ToSingle(data[0]);
         float y = Convert.ToSingle(data[1]);
 
-        ReplaceableSingleton<Player>.main.position = new Vector2(x, y);
+        Player.main.position = new Vector2(x, y);
     }
 }

@@ -12,8 +12,8 @@ public class PointerManager : MonoBehaviour {
 	private bool working;
 
 	public void OnPointerMove (Vector2 screenPosition) {
-		GameGui gui = ReplaceableSingleton<GameGui>.main;
-		Zone zone = ReplaceableSingleton<Zone>.main;
+		GameGui gui = GameGui.main;
+		Zone zone = Zone.main;
 		if (gui != null && zone != null && !IsPointerBlockedByGui()) {
 			// Zone coordinates: x right, y down, one block per unit; the block is the whole part.
 			Vector3 world = zone.ScreenToWorldPosition(screenPosition);
@@ -26,7 +26,7 @@ public class PointerManager : MonoBehaviour {
 		if (IsPointerBlockedByGui()) return;
 		pointerDown = true;
 
-		Player player = ReplaceableSingleton<Player>.main;
+		Player player = Player.main;
 		if (player != null && player.admin && !string.IsNullOrEmpty(PlayerPrefs.GetString("adminSpawn"))) {
 			new AdminSpawn();
 			return;
@@ -54,23 +54,23 @@ public class PointerManager : MonoBehaviour {
 	}
 
 	ZoneBlock PointerBlock () {
-		Vector2 position = ReplaceableSingleton<GameGui>.main.pointerBlockPosition;
-		return ReplaceableSingleton<Zone>.main.Block(Mathf.FloorToInt(position.x), Mathf.FloorToInt(position.y), false);
+		Vector2 position = GameGui.main.pointerBlockPosition;
+		return Zone.main.Block(Mathf.FloorToInt(position.x), Mathf.FloorToInt(position.y), false);
 	}
 
 	// The avatar swings the primary item at the block's front item while there is one.
 	void Work (ZoneBlock block) {
-		EntityAvatar avatar = ReplaceableSingleton<Player>.main.avatar;
+		EntityAvatar avatar = Player.main.avatar;
 		if (avatar == null) return;
 		avatar.interactionItem = block == null ? null : block.frontItem;
 		avatar.usingTool = avatar.interactionItem != null;
-		avatar.toolItem = ReplaceableSingleton<Player>.main.primaryItem;
+		avatar.toolItem = Player.main.primaryItem;
 		if (block != null) avatar.interactionPosition = new Vector2(block.position.x, block.position.y);
 	}
 
 	// A dialog is open, or the pointer is on a piece of the interface (a raycast target).
 	public bool IsPointerBlockedByGui () {
-		GameGui gui = ReplaceableSingleton<GameGui>.main;
+		GameGui gui = GameGui.main;
 		return gui == null || gui.IsModal() || (EventSystem.current != null && EventSystem.current.IsPointerOverGameObject());
 	}
 }

@@ -24,7 +24,7 @@ public class Quip {
 		// Two seconds, and a little more per character to read.
 		quip.lifeTime = 2f + 0.06f * (quip.text ?? "").Length;
 		Debug.Log("[Quip] " + source + ": " + quip.text);
-		GameGui gui = ReplaceableSingleton<GameGui>.main;
+		GameGui gui = GameGui.main;
 		if (gui != null) {
 			if (quip.entityId != null) gui.quips.RemoveAll(q => q.entityId == quip.entityId);
 			gui.quips.Add(quip);

@@ -13,7 +13,7 @@ public class SkillCommand : Command
             string identity = (string)entry[0];
             int level = Convert.ToInt32(entry[1]);
 
-            ReplaceableSingleton<Player>.main.SetSkill(identity, level);
+            Player.main.SetSkill(identity, level);
         }
     }
 }

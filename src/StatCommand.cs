@@ -18,13 +18,13 @@ public class StatCommand : Command
             {
                 case "crowns":
                 {
-                    ReplaceableSingleton<Player>.main.crowns = Convert.ToInt32(value);
+                    Player.main.crowns = Convert.ToInt32(value);
                 }
                 break;
 
                 case "points":
                 {
-                    ReplaceableSingleton<Player>.main.skillPoints = Convert.ToInt32(value);
+                    Player.main.skillPoints = Convert.ToInt32(value);
                 }
                 break;
 
@@ -37,7 +37,7 @@ public class StatCommand : Command
                 {
                     // "premium" must arrive as a bool. A failed cast stops the remaining chunks,
                     // since the manager drops the command after logging.
-                    ReplaceableSingleton<Player>.main.premium = (bool)value;
+                    Player.main.premium = (bool)value;
                 }
                 break;
 
@@ -45,19 +45,19 @@ public class StatCommand : Command
                 {
                     // freeze, breath and thirst may arrive as any numeric type and are stored as
                     // floats.
-                    ReplaceableSingleton<Player>.main.freeze = Convert.ToSingle(value);
+                    Player.main.freeze = Convert.ToSingle(value);
                 }
                 break;
 
                 case "breath":
                 {
-                    ReplaceableSingleton<Player>.main.breath = Convert.ToSingle(value);
+                    Player.main.breath = Convert.ToSingle(value);
                 }
                 break;
 
                 case "thirst":
                 {
-                    ReplaceableSingleton<Player>.main.thirst = Convert.ToSingle(value);
+                    Player.main.thirst = Convert.ToSingle(value);
                 }
                 break;
 

@@ -9,7 +9,7 @@ public static class SystemDetails {
   public static void Submit() {
     Command.Send(Command.Identity.SystemDetails, new Dictionary<string, object> {
       {"version", GameManager.Version},
-      {"platform", Singleton<GameManager>.main.PlatformName()},
+      {"platform", GameManager.main.PlatformName()},
       {"os", Environment.OSVersion.ToString()},
       {"processors", Environment.ProcessorCount},
       {"screen", Screen.width + "x" + Screen.height},

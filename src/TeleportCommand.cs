@@ -9,7 +9,7 @@ public class TeleportCommand : Command
         // Ignored outside a zone. data is [x, y] as integers.
         if (Zone.IsActive())
         {
-            ReplaceableSingleton<Player>.main.TeleportTo(Convert.ToInt32(data[0]), Convert.ToInt32(data[1]));
+            Player.main.TeleportTo(Convert.ToInt32(data[0]), Convert.ToInt32(data[1]));
         }
     }
 }

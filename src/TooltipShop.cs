@@ -30,7 +30,7 @@ public class ToolTipShop : ToolTip {
         // texture, sized to native pixels.
         if (texture != null) {
             image.SetTk2dSprite(texture);
-            image.texture = Singleton<AtlasManager>.main.inventoryTexture;
+            image.texture = AtlasManager.main.inventoryTexture;
             image.SetNativeSize();
         }
 

@@ -13,7 +13,7 @@ public class WardrobeCommand : Command
             foreach (object itemId in entry)
             {
                 Item item = Item.Get(Convert.ToInt32(itemId));
-                ReplaceableSingleton<Player>.main.inventory.AddWardrobe(item);
+                Player.main.inventory.AddWardrobe(item);
             }
         }
 

@@ -11,6 +11,6 @@ public class XpCommand : Command
         string identity = (string)data[2];
 
         // data is [xp, delta, identity], while SetXp takes delta before xp.
-        ReplaceableSingleton<Player>.main.SetXp(delta, xp, identity);
+        Player.main.SetXp(delta, xp, identity);
     }
 }

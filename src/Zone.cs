@@ -30,7 +30,7 @@ public class Zone : ReplaceableSingleton<Zone> {
 	private HashSet<int> pendingChunks = new HashSet<int>();
 
 	public static bool IsActive() {
-		Zone zone = ReplaceableSingleton<Zone>.main;
+		Zone zone = Zone.main;
 		return zone != null && zone.state == State.Active;
 	}
 
@@ -64,7 +64,7 @@ public class Zone : ReplaceableSingleton<Zone> {
 	/// </summary>
 	public void Clear() {
 		foreach (ZoneChunk chunk in chunks.Values) {
-			Singleton<PoolManager>.main.Despawn(chunk);
+			PoolManager.main.Despawn(chunk);
 		}
 		chunks.Clear();
 		pendingChunks.Clear();
@@ -100,7 +100,7 @@ public class Zone : ReplaceableSingleton<Zone> {
 		ZoneChunk chunk;
 		if (!chunks.TryGetValue(index, out chunk)) {
 			if (!create) return null;
-			chunk = Singleton<PoolManager>.main.Spawn<ZoneChunk>();
+			chunk = PoolManager.main.Spawn<ZoneChunk>();
 			FixedPosition origin = ChunkOrigin(index);
 			chunk.Prepare(origin.x, origin.y, index);
 			chunks[index] = chunk;

@@ -48,10 +48,10 @@ public class ZoneBlock {
 	/// edges meet it.
 	/// </summary>
 	public void Place(bool neighbors) {
-		ZoneRenderer renderer = ReplaceableSingleton<ZoneRenderer>.main;
+		ZoneRenderer renderer = ZoneRenderer.main;
 		renderer.PlaceBlockIfVisible(this);
 		if (!neighbors) return;
-		Zone zone = ReplaceableSingleton<Zone>.main;
+		Zone zone = Zone.main;
 		foreach (Vector2 d in new[] { Vector2.left, Vector2.right, Vector2.up, Vector2.down }) {
 			ZoneBlock block = zone.Block(position.x + (int)d.x, position.y + (int)d.y, false);
 			if (block != null) renderer.PlaceBlockIfVisible(block);
@@ -65,11 +65,11 @@ public class ZoneBlock {
 
 	// Any action of the player's (mining) is barred inside a field that does not allow the player.
 	public bool IsProtectedAgainstPlayer(Player.Action action) {
-		return ReplaceableSingleton<Zone>.main.meta.ProtectedByField(position.x, position.y);
+		return Zone.main.meta.ProtectedByField(position.x, position.y);
 	}
 
 	public bool IsOwnedByPlayer() {
-		MetaBlock metaBlock = ReplaceableSingleton<Zone>.main.meta.GetBlock(position.x, position.y);
+		MetaBlock metaBlock = Zone.main.meta.GetBlock(position.x, position.y);
 		return metaBlock != null && metaBlock.OwnedByPlayer();
 	}
 }

@@ -15,7 +15,7 @@ public class ZoneCommand : Command
         {
             Messenger.Broadcast<object>("playerWillChangeZone", data[0]);
         }
-        ReplaceableSingleton<Zone>.main.Setup((string)data[0], Convert.ToInt32(data[1]), Convert.ToInt32(data[2]),
+        Zone.main.Setup((string)data[0], Convert.ToInt32(data[1]), Convert.ToInt32(data[2]),
                 Convert.ToInt32(data[3]), Convert.ToInt32(data[4]));
     }
 

@@ -12,7 +12,7 @@ public class ZoneExploredCommand : Command
         {
             foreach (object chunk in entry)
             {
-                ReplaceableSingleton<Zone>.main.ExploreChunk(Convert.ToInt32(chunk));
+                Zone.main.ExploreChunk(Convert.ToInt32(chunk));
             }
         }
     }

@@ -29,7 +29,7 @@ public class ZoneRenderer : ReplaceableSingleton<ZoneRenderer> {
 	}
 
 	public void PlaceBlockIfVisible(ZoneBlock block) {
-		Zone zone = ReplaceableSingleton<Zone>.main;
+		Zone zone = Zone.main;
 		FixedPosition p = block.position;
 		if (!zone.cameraBlockRect.Contains(new Vector2(p.x, p.y))) return;
 		placedBlocks++;
@@ -75,7 +75,7 @@ public class ZoneRenderer : ReplaceableSingleton<ZoneRenderer> {
 	// What left the view or the zone goes; when the camera shows other blocks, those now in view
 	// are placed.
 	void LateUpdate() {
-		Zone zone = ReplaceableSingleton<Zone>.main;
+		Zone zone = Zone.main;
 		if (zone == null) return;
 		Rect rect = zone.cameraBlockRect;
 		foreach (FixedPosition p in sceneTexts.Keys.ToList()) {

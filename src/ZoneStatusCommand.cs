@@ -10,7 +10,7 @@ public class ZoneStatusCommand : Command
     {
         // data[0] maps keys to values. Only "w" is read, and other keys such as "e" and "s" are
         // ignored.
-        Zone zone = ReplaceableSingleton<Zone>.main;
+        Zone zone = Zone.main;
 
         // [{ "w": [1234,1234,1234,1234,1234,1234,1234] },{ "e": [1234,5678,0] },{ "s": [3,4,[2,3,4]] }]
         foreach (KeyValuePair<string, object> item in (Dictionary<string, object>)data[0])

@@ -14,7 +14,7 @@ public class InterfaceTests : SessionTest {
 
 	// The client connected to the stand-in game server without a login.
 	void Connect () {
-		ServerManager connection = Singleton<ServerManager>.main;
+		ServerManager connection = ServerManager.main;
 		connection.host = "localhost";
 		connection.port = server.port;
 		connection.Connect(false);

@@ -85,7 +85,7 @@ public class PurchaseTests : SessionTest {
 		Assert.True(Notified("Steam username: , id: 0"));
 		Assert.Null(game.GetComponent<GatewayRequest>());
 		EngineHost.Frames(30);
-		Assert.DoesNotContain(ReplaceableSingleton<GameGui>.main.notifications, n => n.text.StartsWith("Requesting") || n.text.StartsWith("Error"));
+		Assert.DoesNotContain(GameGui.main.notifications, n => n.text.StartsWith("Requesting") || n.text.StartsWith("Error"));
 		Assert.False(HasReceived("[\"Admin\",[\"test\""));
 	}
 
