@@ -30,8 +30,8 @@ public class DebugChunksOverlay : MonoBehaviour {
 	private Rect ScreenRect (Rect rect)
 	{
 		// Example: unit width 16, origin x 32 gives 32*5/16+50 = 60.
-		int width = 5;
+		int scale = 5;
 		int unitWidth = Zone.main.chunkDimensions.width;
-		return new Rect(rect.x * width / unitWidth + 50, rect.y * width / unitWidth + 200, rect.width * (width-1), rect.height * (width-1));
+		return new Rect(rect.x * scale / unitWidth + 50, rect.y * scale / unitWidth + 200, rect.width * (scale-1), rect.height * (scale-1));
 	}
 }

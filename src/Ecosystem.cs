@@ -86,14 +86,14 @@ public class Ecosystem : ReplaceableSingleton<Ecosystem>
         // Burst
         if (allowBurst)
         {
-            object _burst = details.Get("#");
+            object burst = details.Get("#");
 
-            if (_burst != null)
+            if (burst != null)
             {
                 // "#" is either a count or [count, interval]; for example [5, 0.1] spawns 5 more
                 // copies 0.1 s apart. A plain count uses 0.05 s.
-                int quantity    = Convert.ToInt32(_burst is object[] ? ((object[]) _burst)[0] : _burst);
-                float interval  = _burst is object[] ? Convert.ToSingle(((object[]) _burst)[1]) : 0.05f;
+                int quantity    = Convert.ToInt32(burst is object[] ? ((object[]) burst)[0] : burst);
+                float interval  = burst is object[] ? Convert.ToSingle(((object[]) burst)[1]) : 0.05f;
 
                 StartCoroutine(BurstEntity(entity, ilk, details, quantity, interval));
             }
@@ -104,8 +104,8 @@ public class Ecosystem : ReplaceableSingleton<Ecosystem>
 
         if (details.ContainsKey("<") && details.ContainsKey(">"))
         {
-            object _fromId = details.Get("<");
-            object _toId = details.Get(">");
+            object fromId = details.Get("<");
+            object toId = details.Get(">");
 
             // Convert numerical IDs to an Entity. These are set by the client who sent the entity.ADD message.
             int fromEntityId = -1;
@@ -114,53 +114,53 @@ public class Ecosystem : ReplaceableSingleton<Ecosystem>
 
             // If it's numeric, the issuer was a peer. Otherwise, it's a player avatar SPAWNED on the server.
             // Use the player's avatar entity ID on the client to add to the ecosystem.
-            if (_fromId is Entity)
+            if (fromId is Entity)
             {
-                fromEntity = (Entity) _fromId;
+                fromEntity = (Entity) fromId;
             }
-            else if (_fromId is object[])
+            else if (fromId is object[])
             {
-                fromArray = (object[]) _fromId;
+                fromArray = (object[]) fromId;
             }
             else
             {
-                fromEntityId = Convert.ToInt32(_fromId);
+                fromEntityId = Convert.ToInt32(fromId);
                 fromEntity = GetEntity(fromEntityId);
                 if (fromEntity == null && fromEntityId == Player.main.entityId) fromEntity = Player.main.avatar;
             }
 
-            int toEntityId2 = -1;
+            int toEntityId = -1;
 
-            Entity toEntity2 = null;
-            object[] toArray2 = null;
+            Entity toEntity = null;
+            object[] toArray = null;
 
-            if (_toId is Entity)
+            if (toId is Entity)
             {
-                toEntity2 = (Entity) _toId;
+                toEntity = (Entity) toId;
             }
-            else if (_toId is object[])
+            else if (toId is object[])
             {
-                toArray2 = (object[]) _toId;
+                toArray = (object[]) toId;
             }
             else
             {
-                toEntityId2 = Convert.ToInt32(_toId);
-                toEntity2 = GetEntity(toEntityId2);
-                if (toEntity2 == null && toEntityId2 == Player.main.entityId) toEntity2 = Player.main.avatar;
+                toEntityId = Convert.ToInt32(toId);
+                toEntity = GetEntity(toEntityId);
+                if (toEntity == null && toEntityId == Player.main.entityId) toEntity = Player.main.avatar;
             }
 
             // Without a resolvable target, or a source that is neither an entity nor an array, the
             // chain setup is skipped, but the entity itself stays added.
-            if (fromEntity == null && fromArray == null || toEntity2 == null)
+            if (fromEntity == null && fromArray == null || toEntity == null)
             {
                 return;
             }
 
             // If the fromEntity is a Turret, lock its turret until it confirms the new bullet's launch.
-            if (fromEntity is EntityTurret && toEntity2 is Entity && details.Get("ready") == null)
+            if (fromEntity is EntityTurret && toEntity is Entity && details.Get("ready") == null)
             {
                 details["ready"] = true;
-                ((EntityTurret) fromEntity).SetTargetPoint(((Entity) toEntity2).cTransform.position);
+                ((EntityTurret) fromEntity).SetTargetPoint(((Entity) toEntity).cTransform.position);
                 // The same id is added again after 0.333 s, and by then it goes through the update
                 // path at the top.
                 StartCoroutine(AddAfterDelay(entityId, name, ilk, details, allowBurst, 0.333f));

@@ -258,9 +258,9 @@ public class EntityAvatar : EntityHuman
 
 					// Protect - artificial only
 					} else {
-						ZoneBlock effectedBlock = Zone.main.Block ((int)interactionPosition.x, (int)interactionPosition.y, false);
-						if (effectedBlock != null) {
-							if (effectedBlock.IsProtectedAgainstPlayer (Player.Action.Mine)) {
+						ZoneBlock affectedBlock = Zone.main.Block ((int)interactionPosition.x, (int)interactionPosition.y, false);
+						if (affectedBlock != null) {
+							if (affectedBlock.IsProtectedAgainstPlayer (Player.Action.Mine)) {
 								mineability = Item.Mineability.Protected;
 							}
 						}
@@ -310,7 +310,7 @@ public class EntityAvatar : EntityHuman
 		string direction = r.NextDouble() > 0.5 ? "back" : "forward";
 		Animate ("death-fall-" + direction, false);
 
-		string name = null;
+		string message = null;
 
 		// Killed by a creature
 		if (details != null) {
@@ -319,26 +319,26 @@ public class EntityAvatar : EntityHuman
 			int idKilledBy = details.GetInt("<", 0);
 			if (idKilledBy > 0) {
 				if (idKilledBy == Player.main.entityId) {
-					name = "You killed " + this.name + "!";
+					message = "You killed " + this.name + "!";
 
 				// Get an avatar killer
 				} else {
 					Entity entityKilledBy = Ecosystem.main.GetEntity(idKilledBy);
 					// Kills by non-avatar entities fall through to the plain "died" message.
 					if (entityKilledBy is EntityAvatar) {
-						name = entityKilledBy.name + " killed " + this.name + ".";
+						message = entityKilledBy.name + " killed " + this.name + ".";
 					}
 				}
 			}
 		}
 
 		// Otherwise
-		if (name == null) {
-			name = (isPlayer ? "You" : this.name) + " died";
+		if (message == null) {
+			message = (isPlayer ? "You" : this.name) + " died";
 		}
 
 		// Post notification
-		Notification.Create (name, Notification.LifeTime.Long);
+		Notification.Create (message, Notification.LifeTime.Long);
 	}
 
 	void OnPlayerDidFollow(string name) {

@@ -20,11 +20,11 @@ public class FollowCommand : Command
 			string partnerId = (string)entry[1];
 			// Type 0 changes whom the player follows, and any other value changes followers.
 			// entry[3] must be a bool.
-			bool isFollowerToggled = Convert.ToInt32(entry[2]) == 0;
+			bool isFolloweeToggled = Convert.ToInt32(entry[2]) == 0;
 
 			bool value = (bool)entry[3];
 
-			if (isFollowerToggled)
+			if (isFolloweeToggled)
 			{
 				if (value)
 				{

@@ -96,14 +96,14 @@ public class MeshTest : MonoBehaviour
 		for (int i = 0; i < poly.Length; i++)
 		{
 			// Wraps around to vertex 0 so the last edge closes the side of the prism.
-			int il = (i + 1) % poly.Length;
+			int next = (i + 1) % poly.Length;
 
 			trianglesOut[strip] = i;
 			trianglesOut[strip + 1] = i + poly.Length;
-			trianglesOut[strip + 2] = il;
+			trianglesOut[strip + 2] = next;
 			trianglesOut[strip + 3] = i + poly.Length;
-			trianglesOut[strip + 4] = il + poly.Length;
-			trianglesOut[strip + 5] = il;
+			trianglesOut[strip + 4] = next + poly.Length;
+			trianglesOut[strip + 5] = next;
 			strip += 6;
 		}
 

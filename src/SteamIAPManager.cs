@@ -2,13 +2,13 @@ using Steamworks;
 using UnityEngine;
 
 class SteamIAPManager : MonoBehaviour {
-	protected Callback<MicroTxnAuthorizationResponse_t> m_GameOverlayActivated;
+	protected Callback<MicroTxnAuthorizationResponse_t> m_MicroTxnAuthorizationResponse;
 
 	private void OnEnable() {
 		if (SteamManager.Initialized) {
 			// Registered only if Steam is ready at enable time. The field keeps the callback
 			// alive.
-			m_GameOverlayActivated = Callback<MicroTxnAuthorizationResponse_t>.Create(OnIAPSubmitted);
+			m_MicroTxnAuthorizationResponse = Callback<MicroTxnAuthorizationResponse_t>.Create(OnIAPSubmitted);
 		}
 	}
 	

@@ -164,14 +164,14 @@ public class UnityIAPManager : Singleton<UnityIAPManager>, IStoreListener
         return PurchaseProcessingResult.Pending;
     }
 
-	public void OnPurchaseFailed(Product i, PurchaseFailureReason p)
+	public void OnPurchaseFailed(Product product, PurchaseFailureReason reason)
 	{
-		ConfigurableDialog.Create("Purchase failed :(", PurchaseFailExplanation(p)).Persist();
+		ConfigurableDialog.Create("Purchase failed :(", PurchaseFailExplanation(reason)).Persist();
 	}
 
-    private string PurchaseFailExplanation(PurchaseFailureReason p)
+    private string PurchaseFailExplanation(PurchaseFailureReason reason)
     {
-        switch (p)
+        switch (reason)
         {
             case PurchaseFailureReason.PurchasingUnavailable:
                 return "In-app purchases are unavailable on this device.";

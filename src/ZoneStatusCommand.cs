@@ -13,15 +13,15 @@ public class ZoneStatusCommand : Command
         Zone zone = Zone.main;
 
         // [{ "w": [1234,1234,1234,1234,1234,1234,1234] },{ "e": [1234,5678,0] },{ "s": [3,4,[2,3,4]] }]
-        foreach (KeyValuePair<string, object> item in (Dictionary<string, object>)data[0])
+        foreach (KeyValuePair<string, object> pair in (Dictionary<string, object>)data[0])
         {
-            switch (item.Key)
+            switch (pair.Key)
             {
                 // Weather
                 case "w":
                 {
                     // [daytime, temperature, wind, cloudCover, precipitation, acidity, charm, particle effects [,...]]
-                    object[] weather = (object[])item.Value;
+                    object[] weather = (object[])pair.Value;
                     // Only the first six weather values are used. Charm and particle effects are
                     // not read.
                     zone.daytime       = StatusValue(weather[0]);
