@@ -7,7 +7,7 @@ public class DebugLabel : MonoBehaviour {
 
 	void Awake ()
 	{
-		Messenger.AddListener("debugInfoToggled", new Callback(OnToggle));
+		Messenger.AddListener("debugInfoToggled", OnToggle);
 		// Shown at start only in the editor with enable set; later toggles flip it regardless.
 		gameObject.SetActive(enable && Application.isEditor);
 	}

@@ -160,7 +160,7 @@ public class Ecosystem : ReplaceableSingleton<Ecosystem>
             if (fromEntity is EntityTurret && toEntity is Entity && details.Get("ready") == null)
             {
                 details["ready"] = true;
-                ((EntityTurret) fromEntity).SetTargetPoint(((Entity) toEntity).cTransform.position);
+                ((EntityTurret) fromEntity).SetTargetPoint(toEntity.cTransform.position);
                 // The same id is added again after 0.333 s, and by then it goes through the update
                 // path at the top.
                 StartCoroutine(AddAfterDelay(entityId, name, ilk, details, allowBurst, 0.333f));

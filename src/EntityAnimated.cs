@@ -190,8 +190,7 @@ public class EntityAnimated : Entity {
 		if(shieldType == damageType) {
 			return;
 		}
-		var def = Defense(damageType);
-		float shade = Mathf.Clamp(1 - def, 0, 1);
+		float shade = Mathf.Clamp(1 - Defense(damageType), 0, 1);
 		color = FlashColor * shade;
 	}
 
@@ -388,12 +387,11 @@ public class EntityAnimated : Entity {
 				var screenPosition = Zone.main.WorldToScreenPosition(_transform.position);
 				// The label sits where the line from screen center to the entity crosses the
 				// screen edge.
-				var intersection = screenRect.SegmentIntersection(new Daldenix.Segment(screenRect.center, screenPosition));
+				var intersection = screenRect.SegmentIntersection(new Segment(screenRect.center, screenPosition));
 				nameLabel.position = Zone.main.ScreenToWorldPosition(intersection.point);
 				distance = new Vector2(Zone.main.cameraRect.center.x, -Zone.main.cameraRect.center.y) - (Vector2)_transform.position;
-				// 57.29578 converts radians to degrees. Easing 20% per frame keeps the arrow from
-				// snapping.
-				nameArrowAngle = Mathf.LerpAngle(nameArrowAngle, Mathf.Atan2(distance.y, distance.x) * 57.29578f, 0.2f);
+				// Easing 20% per frame keeps the arrow from snapping.
+				nameArrowAngle = Mathf.LerpAngle(nameArrowAngle, Mathf.Atan2(distance.y, distance.x) * Mathf.Rad2Deg, 0.2f);
 				nameLabel.arrowRotation = nameArrowAngle;
 				nameLabel.offscreen = true;
 				nameLabel.SetActive(true);

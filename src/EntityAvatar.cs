@@ -178,7 +178,7 @@ public class EntityAvatar : EntityHuman
 			switch (eventName) {
 			case "idle":
 				// Builds a name like "walk-idle" from the current animation.
-				Player.main.EmoteIdle ("" + currentAnimationName + "-idle");
+				Player.main.EmoteIdle (currentAnimationName + "-idle");
 				break;
 			case "noloop":
 				skeleton.UpdateLoop (false);

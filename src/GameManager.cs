@@ -373,7 +373,7 @@ public class GameManager : Singleton<GameManager> {
         Debug.Log("Connecting to server " + req.response["server"]);
         // Commands queued for the previous connection are dropped before a new one starts.
         commandManager.Clear();
-        var server = ((string)req.response.GetString("server")).Split(':');
+        var server = req.response.GetString("server").Split(':');
         var username = req.response.GetString("name");
         var authToken = req.response.GetString("auth_token");
 

@@ -6,7 +6,7 @@ public class GodConsoleCommand : ConsoleCommand {
 		// Toggles locally first, then reports the new state as 1 or 0.
 		Player.main.ToggleAwesome();
 		
-		Command.Send(Command.Identity.Admin, "god", ((bool)Player.main.awesomeMode) ? 1 : 0);
+		Command.Send(Command.Identity.Admin, "god", Player.main.awesomeMode ? 1 : 0);
 	}
 	
 }

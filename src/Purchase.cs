@@ -12,7 +12,7 @@ public class Purchase {
 	/// Grants through an admin command. Any identifier but "premium" is sent as "250".
 	/// </summary>
 	public static void Fake(string identifier) {
-		Notification.Create("Faking purchase " + identifier, 1);
+		Notification.Create("Faking purchase " + identifier, Notification.LifeTime.Short);
 		Command.Send(Command.Identity.Admin, "iap", identifier == "premium" ? "premium" : "250");
 	}
 }

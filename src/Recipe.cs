@@ -52,8 +52,7 @@ public class Recipe {
 		// Needed amounts scale with count: 3 per craft with count 4 needs 12. Helpers are not
 		// checked.
 		foreach (KeyValuePair<Item, int> kv in ingredients) {
-			int amount = kv.Value;
-			amount = amount * count;
+			int amount = kv.Value * count;
 
 			if ((int)Player.main.inventory.Quantity(kv.Key) < amount) {
 				return false;

@@ -19,9 +19,9 @@ public class SteamIAP {
 				string error = req.error ?? (req.response == null ? "Oops - there was an unknown error. Please try again!" : null);
 				
 				if (error == null) {
-					Notification.Create("Requesting transaction...", 1);
+					Notification.Create("Requesting transaction...", Notification.LifeTime.Short);
 				} else {
-					Notification.Create("Error: " + error, 1);
+					Notification.Create("Error: " + error, Notification.LifeTime.Short);
 				}
 			};
 			
@@ -50,9 +50,9 @@ public class SteamIAP {
 			if (error == null) {
 				// On success, the server is asked to refresh transactions.
 				Command.Send(Command.Identity.TransactionRefresh);
-				Notification.Create("Thank you for your purchase!", 1);
+				Notification.Create("Thank you for your purchase!", Notification.LifeTime.Short);
 			} else {
-				Notification.Create("Error: " + error, 1);
+				Notification.Create("Error: " + error, Notification.LifeTime.Short);
 			}
 		};
 

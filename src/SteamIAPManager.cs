@@ -17,7 +17,7 @@ class SteamIAPManager : MonoBehaviour {
 		if (pCallback.m_bAuthorized != 0) {
 			SteamIAP.FinalizeTransaction(pCallback.m_ulOrderID);
 		} else {
-			Notification.Create(Locale.Text("transaction.cancelled"), 1);
+			Notification.Create(Locale.Text("transaction.cancelled"), Notification.LifeTime.Short);
 		}
 	}
 }

@@ -3,11 +3,11 @@ using UnityEngine;
 using UnityEngine.UI;
 
 public class ToolTipShop : ToolTip {
-    public UnityEngine.UI.Text titleLabel;
-    public UnityEngine.UI.Text descriptionLabel;
-    public UnityEngine.UI.Text costLabel;
+    public Text titleLabel;
+    public Text descriptionLabel;
+    public Text costLabel;
 
-    public UnityEngine.UI.RawImage image;
+    public RawImage image;
 
     /// <summary>
     /// Cost may arrive as an int or a string; any other type leaves the previous label text

@@ -113,7 +113,6 @@ public class UnityIAPManager : Singleton<UnityIAPManager>, IStoreListener
             if (null != google)
             {
                 string productId = productReceipt.productID;
-                string transactionId = google.transactionID;
                 string purchaseToken = google.purchaseToken;
 
                 var request = new Hashtable {

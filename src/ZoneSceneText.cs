@@ -22,8 +22,7 @@ public class ZoneSceneText : MonoBehaviour
 
     public void Show(Dictionary<string, object> metaData, Bounds bounds, Color color)
     {
-        var text = MetaDataText(metaData);
-        Show(text, bounds, color);
+        Show(MetaDataText(metaData), bounds, color);
     }
 
     public void Show(string str, Bounds bounds, Color color)

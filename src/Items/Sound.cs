@@ -7,7 +7,7 @@ namespace Items {
 		}
 		
 		public override void UseBlock(ZoneBlock block, object useData) {
-			Vector2 position = (Vector2)block.WorldPosition();
+			Vector2 position = block.WorldPosition();
 			object sounds = item.Usability(Item.Use.Sound);
 			// Usability is either one sound name or a list, picked from at random on each use.
 			string sound = sounds is List<object> ? ((List<object>)sounds).RandomObject().ToString() : sounds.ToString();

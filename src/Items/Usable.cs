@@ -22,8 +22,7 @@ namespace Items {
 			Type type = ClassForUse(use);
 			
 			if (type != null) {
-				Usable usable = (Usable)Activator.CreateInstance(type, new object[] { item });
-				return usable;
+				return (Usable)Activator.CreateInstance(type, new object[] { item });
 			}
 			
 			return null;
